@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AdColonyHelper
+{
+	public static void Init()
+	{
+	}
+}

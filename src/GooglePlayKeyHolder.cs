@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class GooglePlayKeyHolder : MonoBehaviour
+{
+	public string GooglePlayLicenseKey = string.Empty;
+    void Awake()
+    {
+        DontDestroyOnLoad(this);
+    }
+}

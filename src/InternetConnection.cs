@@ -1,0 +1,9 @@
+using UnityEngine;
+
+internal static class InternetConnection
+{
+    public static bool Have()
+    {
+        return SingletonGameObject<InternetChecker>.Instance().HaveInternet();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SingleInstance : Singleton<SingleInstance>
+{
+	public bool Check()
+	{
+		return true;
+	}// Check
+}// Class SingleInstance
