@@ -41,7 +41,7 @@ public class Assert
     [Conditional("UNITY_EDITOR")]
     public static void Throw(string message, UnityEngine.Object obj)
     {	    
-        Debug.LogWarning("ASSERT: " + message, obj);
+        UnityEngine.Debug.LogWarning("ASSERT: " + message, obj);
     }
 
     [Conditional("UNITY_EDITOR")]

@@ -120,7 +120,7 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
         if (m_hasCoins && !SingletonGameObject<GameManager>.IsAlive())
         {
             if (!SingletonGameObject<SystemMessageManager>.Instance().IsActive() && 
-                    SingletonGameObject<FrontendManager>.Instance().CurrentMenu == FrontendManager.Menu.HealthyChef)
+                    SingletonGameObject<FrontendManager>.Instance().CurrentMenu == FrontendManager.Menu.MainMenu)
             {
                 int num = m_coins;
                 SingletonGameObject<SystemMessageManager>.Instance().ShowMessage(SystemMessageManager.Type.gotCoins, num.ToString());
@@ -597,7 +597,7 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
     private void BuyFullGame()
     {        
         SingletonGameObject<SystemMessageManager>.Instance().StartWait();
-        Singleton<StoreManager>.Instance().BuyProduct(StoreManager.Product.HappyChef2);
+        Singleton<StoreManager>.Instance().BuyProduct((int)ProductIDs.FULL_GAME);
     }
 
     public void OnCheckBuyFull()
@@ -810,7 +810,7 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
         }
 
         if (canshow && !SingletonGameObject<GameManager>.IsAlive() &&
-            SingletonGameObject<FrontendManager>.Instance().CurrentMenu != FrontendManager.Menu.HealthyChef &&
+            SingletonGameObject<FrontendManager>.Instance().CurrentMenu != FrontendManager.Menu.MainMenu &&
             SingletonGameObject<FrontendManager>.Instance().CurrentMenu != FrontendManager.Menu.PlayMenu)
             canshow = false;
 

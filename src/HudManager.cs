@@ -205,7 +205,7 @@ public class HudManager : SingletonGameObject<HudManager>
 			}
 		} else m_exitButtonHold = false;
 
-		FrontendManager.Action action = FrontendManager.Action.Nothing;
+		FrontendManager.Action action = FrontendManager.Action.Default;
 
 		if (m_needExit)
 		{
@@ -235,9 +235,9 @@ public class HudManager : SingletonGameObject<HudManager>
 		else if (m_curPanel != null)
 		{
 			action = m_curPanel.Tick(delta);
-			if (action == FrontendManager.Action.Nothing) 
+			if (action == FrontendManager.Action.Default) 
 			{
-				// A panel returning Nothing stays open and the switch below is skipped.
+				// A panel returning Default stays open and the switch below is skipped.
 				return;
 			}
 		}

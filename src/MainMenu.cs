@@ -276,7 +276,7 @@ public class MainMenu : FrontendPanel
             else if (!SingletonGameObject<Profile>.Instance().IsFullGame() && m_buyFullButton.Tick(delta))
             {
                 SingletonGameObject<SystemMessageManager>.Instance().StartWait();
-                Singleton<StoreManager>.Instance().BuyProduct((int)ProductsConfig.ProductKind.PK_Full);
+                Singleton<StoreManager>.Instance().BuyProduct((int)ProductIDs.FULL_GAME);
             }
         }
 
@@ -290,7 +290,7 @@ public class MainMenu : FrontendPanel
         if (!SingletonGameObject<Profile>.Instance().IsFullGame() && m_buyFullButton.Tick(delta))
         {
             SingletonGameObject<SystemMessageManager>.Instance().StartWait();
-            Singleton<StoreManager>.Instance().BuyProduct((int)ProductsConfig.ProductKind.PK_Full);
+            Singleton<StoreManager>.Instance().BuyProduct((int)ProductIDs.FULL_GAME);
         }
 
         // Refreshes the money text at most once every 1.5 seconds of real time, so pausing time

@@ -74,7 +74,7 @@ public class MiniGameResultScreen : FrontendPanel
         m_curTime = 0;
         m_curFrame = 0;
         
-        if (SingletonGameObject<MainManager>.Instance().GetCurrentLocation() == (int)MainManager.TheChefValentineLocations.LOC_MiniGame && !SingletonGameObject<Profile>.Instance().Progress().GameEnded)
+        if (SingletonGameObject<MainManager>.Instance().GetCurrentLocation() == 4 && !SingletonGameObject<Profile>.Instance().Progress().GameEnded)
         {
             Singleton<CutsceneManager>.Instance().OnGameOver();
         }
@@ -94,9 +94,9 @@ public class MiniGameResultScreen : FrontendPanel
 
         if (m_continueButton.Tick(delta))
         {
-            // Ordinary locations advance to the next one at level 0; the mini game location
+            // Ordinary locations advance to the next one at level 0; the last location (4)
             // instead plays the ending cutscene once.
-            if (SingletonGameObject<MainManager>.Instance().GetCurrentLocation() != (int)MainManager.TheChefValentineLocations.LOC_MiniGame)
+            if (SingletonGameObject<MainManager>.Instance().GetCurrentLocation() != 4)
             {
                 SingletonGameObject<MainManager>.Instance().SetCurrentLocation((SingletonGameObject<MainManager>.Instance().GetCurrentLocation() + 1));
                 SingletonGameObject<MainManager>.Instance().SetCurrentLevel(0);

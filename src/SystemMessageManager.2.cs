@@ -240,7 +240,7 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
 
     public void ActivateFrontend()
     {
-        SingletonGameObject<FrontendManager>.Instance().SetActive(true);
+        SingletonGameObject<FrontendManager>.Instance().SetActive(true, false);
 
         if (SingletonGameObject<GameManager>.IsAlive())
         {
@@ -250,7 +250,7 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
 
     public void DeactivateFrontend()
     {
-        SingletonGameObject<FrontendManager>.Instance().SetActive(false);
+        SingletonGameObject<FrontendManager>.Instance().SetActive(false, false);
 
         if (SingletonGameObject<GameManager>.IsAlive())
         {
@@ -404,7 +404,7 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
 
         if (!SingletonGameObject<GameManager>.IsAlive())
         {
-            SingletonGameObject<FrontendManager>.Instance().SetActive(false);
+            SingletonGameObject<FrontendManager>.Instance().SetActive(false, false);
         }
         else
         {
@@ -430,7 +430,7 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
 
         if (!SingletonGameObject<GameManager>.IsAlive())
         {
-            SingletonGameObject<FrontendManager>.Instance().SetActive(true);
+            SingletonGameObject<FrontendManager>.Instance().SetActive(true, false);
         }
         else
         {

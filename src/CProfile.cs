@@ -1,0 +1,4 @@
+public class CProfile
+{
+	public const int MAX_PLAYERS = 3;
+}

@@ -1,0 +1,7 @@
+// Stands in for Unity's engine type UnityEngine.AudioClip: a silent clip.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+    }
+}

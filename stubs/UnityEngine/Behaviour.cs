@@ -1,0 +1,8 @@
+// Stands in for Unity's engine type UnityEngine.Behaviour.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+}

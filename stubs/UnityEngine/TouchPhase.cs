@@ -1,0 +1,12 @@
+// Stands in for Unity's engine type UnityEngine.TouchPhase.
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+}

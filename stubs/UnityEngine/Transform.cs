@@ -1,0 +1,10 @@
+// Stands in for Unity's engine type UnityEngine.Transform (values stored, no hierarchy).
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
+        public Quaternion rotation { get; set; } = Quaternion.identity;
+    }
+}
