@@ -37,7 +37,7 @@ public class ActiveItem
 
 	public void Activate()
 	{
-		m_highLight = isDraggable;
+		m_highLight = true;
 	}
 
 	public void HighLight()

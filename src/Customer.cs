@@ -120,20 +120,22 @@ public class Customer : ActiveItem
 		if (m_state == State.Away)
 			return;
 
-		// Fades in while coming and out while leaving.
+		// Fades in while coming and out while leaving; brighter while it can take the carried food.
 		Color color = GUI.color;
 		float alpha = 1f;
 		if (m_state == State.Coming)
 			alpha = m_time / GetWalkTime();
 		else if (m_state == State.Leaving)
 			alpha = 1f - m_time / GetWalkTime();
-		GUI.color = new Color(color.r, color.g, color.b, color.a * Mathf.Clamp01(alpha));
+		float light = m_highLight ? 1.3f : 1f;
+		GUI.color = new Color(color.r * light, color.g * light, color.b * light, color.a * Mathf.Clamp01(alpha));
 		m_picture.Draw(rect);
 		GUI.color = color;
 
 		if (m_servedEffect != null)
 			m_servedEffect.Draw(rect);
-		m_highLight = false;
+		if (Event.current.type == EventType.Repaint)
+			m_highLight = false;
 	}
 
 	public override bool CanReceiveItem(ActiveItem item)

@@ -422,7 +422,7 @@ public class StoreManager : Singleton<StoreManager>
         }
         else
         {
-            SingletonGameObject<SystemMessageManager>.Instance().EndWait();
+            OnPurchaseFailed(error);
         }
     }
 

@@ -41,7 +41,7 @@ public static class GameWorld
     // the plugin stand-ins (global namespace of the engine's assembly) back to the value its static
     // constructor gave it. A static constructor can't be run again (.NET runs it once, also when
     // invoked by reflection), so those values are taken once, at the first Fresh, before the game
-    // has run; arrays are restored as copies and collections as new empty ones.
+    // has run; arrays and collections are restored as copies of their first contents.
     private static Dictionary<FieldInfo, object> s_initial;
 
     private static void ResetStatics()
@@ -62,16 +62,20 @@ public static class GameWorld
                 {
                     if (!f.IsLiteral && !f.IsInitOnly)
                     {
-                        s_initial[f] = f.GetValue(null);
+                        s_initial[f] = Copy(f.GetValue(null));
                     }
                 }
             }
         }
         foreach (KeyValuePair<FieldInfo, object> field in s_initial)
         {
-            object v = field.Value;
-            field.Key.SetValue(null, v is Array array ? array.Clone() : v is ICollection ? Activator.CreateInstance(v.GetType()) : v);
+            field.Key.SetValue(null, Copy(field.Value));
         }
+    }
+
+    private static object Copy(object v)
+    {
+        return v is Array array ? array.Clone() : v is IEnumerable && !(v is string) ? Activator.CreateInstance(v.GetType(), v) : v;
     }
 
     private static Type[] Bases(Type t)

@@ -1,0 +1,444 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+namespace Tests;
+
+using Assert = Xunit.Assert;
+using Menu = FrontendManager.Menu;
+using Key = Statistics.Key;
+
+// Upgrades, the store, the full-game gate, rate-us and the promotion server, driven from the
+// host's Frontend scene as a user runs them. Purchases reach the billing stand-in, which pays
+// only for what the test marks paid.
+public class StoreTests
+{
+    private static Menu Current => FrontendManager.Instance().CurrentMenu;
+    private static ProfilePlayers Players => Profile.Instance().Players();
+    private static Statistics Stats => Profile.Instance().ProfStatistics().GetStatistics();
+    private static MainMenu Main => Panel<MainMenu>("MainScreen");
+    private static PlayMenu Play => Panel<PlayMenu>("PlayScreen");
+    private static UpgradeMenu Upgrades => Panel<UpgradeMenu>("UpgradeScreen");
+    private static string[] Skus => Field<string[]>(StoreManager.Instance(), "m_items");
+    private static SystemMessageManager Messages => SystemMessageManager.Instance();
+    private static string MessageText => Messages.IsActive() ? Field<Label>(Messages, "m_textLabel").GetText() : null;
+
+    private static T Panel<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+    private static T Field<T>(object owner, string field) => EngineHost.GetField<T>(owner, field);
+
+    // A player saved with this money, ladles, progress and statistics, then the game started on
+    // that save; online, the promotion server is the local stand-in.
+    private static string Start(int money = 0, int scoops = 0, int progress = 0, int played = 0, bool online = false)
+    {
+        string save = GameWorld.Fresh();
+        Open();
+        Players.SetCurrentPlayer(0);
+        Profile.Instance().CreatePlayer("Ann", 0, false);
+        Players.SetMoney(money);
+        Players.SetScoops(scoops);
+        for (int i = 0; i < progress; i++)
+        {
+            Profile.Instance().Progress().UnlockNextLevel();
+        }
+        Stats[Key.st_levels_played] = played;
+        Profile.Instance().ProfStatistics().Save();
+        Profile.Instance().Save();
+        GameWorld.Fresh(save);
+        EngineHost.InternetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        Open();
+        return save;
+    }
+
+    private static void Open()
+    {
+        EngineHost.LoadScene("Frontend");
+        Assert.True(GameWorld.RunUntil(() => FrontendManager.TryInstance() != null && FrontendManager.Instance().IsActive() || SystemMessageManager.TryInstance()?.IsActive() == true, 60));
+    }
+
+    private static void Press(SimpleButton button)
+    {
+        Rect rect = new Rect(100, 100, 200, 100);
+        button.SetRect(rect);
+        GameWorld.Tap(rect);
+        button.SetRect(new Rect());
+    }
+
+    private static void Press(object owner, string field) => Press(Field<SimpleButton>(owner, field));
+
+    // Closes the message with OK; the frontend takes input again shortly after.
+    private static void Ok(string message, string n = "")
+    {
+        Assert.Equal(Util.Translate("msg_" + message).Replace("{n}", n), MessageText);
+        Press(Messages, "m_okButton");
+        Assert.True(GameWorld.RunUntil(() => FrontendManager.Instance().IsActive(), 30));
+    }
+
+    // A level of the play table, given a rect, tapped.
+    private static void PressLevel(int level)
+    {
+        ButtonArea area = Field<List<ButtonArea>>(Play, "m_grid")[level];
+        area.SetAreaRect(new Rect(100, 100, 200, 100));
+        GameWorld.Tap(new Rect(100, 100, 200, 100));
+        area.SetAreaRect(new Rect());
+    }
+
+    // Frames with real time between them, for answers that come over the network.
+    private static bool Wait(Func<bool> condition)
+    {
+        for (int i = 0; i < 500 && !condition(); i++)
+        {
+            EngineHost.Frame(GameWorld.Step);
+            Thread.Sleep(10);
+        }
+        return condition();
+    }
+
+    private static void Clean() => Assert.Empty(EngineHost.Exceptions);
+
+    // The upgrade panel's page: 0 location upgrades, 1 kitchen upgrades.
+    private static void Page(int page) => Press(Field<SimpleButton[]>(Field<RadioButton>(Upgrades, "m_switchButton"), "m_buttons")[page]);
+
+    private static BannerBuyFull BuyFull => Field<BannerBuyFull>(Messages, "m_bannerBuyFull");
+
+    private static void BuyFullNo()
+    {
+        Press(Field<SimpleButton>(BuyFull, "m_butNo"));
+        Assert.True(GameWorld.RunUntil(() => FrontendManager.Instance().IsActive(), 30));
+    }
+
+    // Main menu to play menu or back, each showing its panel.
+    private static void Switch() => Press(Current == Menu.MainMenu ? Field<SimpleButton>(Main, "m_playButton") : Field<SimpleButton>(Play, "m_backButton"));
+
+    [Fact]
+    public void Upgrades_BuyGradesAndKitchen()
+    {
+        string save = Start(money: 150, scoops: 2);
+        Press(Main, "m_playButton");
+        Press(Play, "m_upgradeButton");
+        Assert.Equal(Menu.UpgradeScreen, Current);
+        UpgradesManager manager = UpgradesManager.Instance();
+        for (int i = 0; i < 8; i++)
+        {
+            Assert.Equal(0, manager.GetGrade(0, i));
+            Assert.Equal(100 + 25 * i, manager.GetUpgradeCost(0, i));
+            Assert.True(manager.GetIcon(0, i).GetRect().width > 0);
+        }
+        // The table draws each item's price; the last one drawn is item 7's.
+        Assert.Equal("275", Field<Label>(Field<UpgradeTableItem>(Upgrades, "m_tableItem"), "m_price").GetText());
+        Label[] ladleCosts = Field<Label[]>(Upgrades, "m_scoopsCostLabel");
+        Assert.Equal(new[] { "x 2", "x 3", "x 4" }, Array.ConvertAll(ladleCosts, l => l.GetText()));
+
+        DynamicButton[] items = Field<DynamicButton[]>(Upgrades, "m_upgradeButtons");
+        Press(items[1]);
+        Assert.Equal(1, manager.GetGrade(0, 1));
+        Assert.Equal(25, Players.GetMoney());
+        Assert.Equal(250, manager.GetUpgradeCost(0, 1));
+        Press(items[0]);
+        Ok("notEnoughMoney");
+        Assert.Equal(0, manager.GetGrade(0, 0));
+        Assert.Equal(25, Players.GetMoney());
+
+        // The kitchen page: ladles.
+        Page(1);
+        DynamicButton[] kitchen = Field<DynamicButton[]>(Upgrades, "m_upgradeKitchenButtons");
+        Press(kitchen[0]);
+        Assert.True(manager.GetKitchenUpgrade(0));
+        Assert.Equal(0, Players.GetScoops());
+        Press(kitchen[1]);
+        Ok("notEnoughLadles");
+        Assert.False(manager.GetKitchenUpgrade(1));
+
+        Press(Upgrades, "m_continueButton");
+        Assert.Equal(Menu.PlayMenu, Current);
+        GameWorld.Fresh(save);
+        Open();
+        Assert.Equal(1, UpgradesManager.Instance().GetGrade(0, 1));
+        Assert.True(UpgradesManager.Instance().GetKitchenUpgrade(0));
+        Assert.False(UpgradesManager.Instance().GetKitchenUpgrade(1));
+        Assert.Equal(25, Players.GetMoney());
+        Assert.Equal(0, Players.GetScoops());
+        Assert.True(UpgradesManager.Instance().IsHaveAnyGrade());
+        Clean();
+    }
+
+    [Fact]
+    public void Store_CoinsLadlesFullGameRestore()
+    {
+        using PromoServer server = new PromoServer("{}");
+        string save = Start(online: true);
+        BuyScreenMenu coins = Panel<BuyScreenMenu>("BuyScreen");
+        DynamicButton[] buy = Field<DynamicButton[]>(coins, "m_buyButtons");
+        Press(Main, "m_getCoinsButton");
+        Assert.Equal(Menu.BuyMenu, Current);
+
+        // Unpaid: nothing credited.
+        Press(buy[0]);
+        Ok("purchaseFailed");
+        Assert.Equal(0, Players.GetMoney());
+
+        GoogleIAB.MarkPaidForTest(Skus[0]);
+        Press(buy[0]);
+        Ok("purchaseSucceeded");
+        GoogleIAB.MarkPaidForTest(Skus[1]);
+        Press(buy[1]);
+        Ok("purchaseSucceeded");
+        GoogleIAB.MarkPaidForTest(Skus[2]);
+        Press(buy[2]);
+        Ok("purchaseSucceeded");
+        Assert.Equal(6000, Players.GetMoney());
+        Assert.Equal(6, Players.GetScoops());
+        // Consumed: buying again is unpaid.
+        Press(buy[2]);
+        Ok("purchaseFailed");
+        Press(coins, "m_backButton");
+        Assert.Equal(Menu.MainMenu, Current);
+
+        // From the upgrade panel: the coins screen and back, the ladles straight from the store.
+        Press(Main, "m_playButton");
+        Press(Play, "m_upgradeButton");
+        Press(Upgrades, "m_getCoinsButton");
+        Assert.Equal(Menu.BuyMenu, Current);
+        Press(coins, "m_backButton");
+        Assert.Equal(Menu.UpgradeScreen, Current);
+        Page(1);
+        Press(Upgrades, "m_getLadlesButton");
+        Ok("purchaseFailed");
+        GoogleIAB.MarkPaidForTest(Skus[2]);
+        Press(Upgrades, "m_getLadlesButton");
+        Ok("purchaseSucceeded");
+        Assert.Equal(12, Players.GetScoops());
+        Press(Upgrades, "m_continueButton");
+        Press(Play, "m_backButton");
+
+        // Restore: nothing owned (the coins and ladles were used up). Then the full game.
+        Press(Main, "m_restoreButton");
+        Ok("purchaseFailed");
+        Press(Main, "m_buyFullButton");
+        Ok("purchaseFailed");
+        Assert.False(Profile.Instance().IsFullGame());
+        GoogleIAB.MarkPaidForTest(Skus[3]);
+        Press(Main, "m_buyFullButton");
+        Ok("purchaseSucceeded");
+        Assert.True(Profile.Instance().IsFullGame());
+
+        // Saved; offline the store isn't reached; online Restore finds the full game owned.
+        GameWorld.Fresh(save);
+        Open();
+        Assert.True(Profile.Instance().IsFullGame());
+        Assert.Equal(6000, Players.GetMoney());
+        Assert.Equal(12, Players.GetScoops());
+        Press(Main, "m_restoreButton");
+        Ok("failedConection");
+        Press(Main, "m_getCoinsButton");
+        Press(Field<DynamicButton[]>(Panel<BuyScreenMenu>("BuyScreen"), "m_buyButtons")[0]);
+        Ok("failedConection");
+        Press(Panel<BuyScreenMenu>("BuyScreen"), "m_backButton");
+        EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        GoogleIAB.MarkPaidForTest(Skus[3]);
+        Press(Main, "m_restoreButton");
+        Assert.Equal(Util.Translate("msg_purchaseSucceeded"), MessageText);
+        Clean();
+    }
+
+    [Fact]
+    public void FullGameGate_FreeLevelsAndBuyPrompt()
+    {
+        // Level 15 of the first location (index 14) isn't free.
+        using PromoServer server = new PromoServer("{}");
+        Start(progress: 14);
+        Press(Main, "m_playButton");
+        PressLevel(14);
+        Assert.Equal(Menu.PlayMenu, Current);
+        Assert.True(BuyFull.IsActive);
+        BuyFullNo();
+
+        // Online it is the three-button banner; its buy button is answered unpaid.
+        EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        PressLevel(14);
+        BannerBuyFullTrio trio = Field<BannerBuyFullTrio>(Messages, "m_bannerBuyFullTrio");
+        Assert.True(trio.IsActive);
+        Press(Field<SimpleButton>(trio, "m_butBuyFullGame"));
+        Assert.True(GameWorld.RunUntil(() => Messages.IsActive(), 30));
+        Ok("purchaseFailed");
+        Assert.False(Profile.Instance().IsFullGame());
+        PressLevel(14);
+        Assert.True(trio.IsActive);
+        Assert.Equal(Menu.PlayMenu, Current);
+        Press(Field<SimpleButton>(trio, "m_butNoThaks"));
+        Clean();
+
+        // Two levels played: the upgrade panel shows the buy-full prompt once; a free level starts.
+        Start(progress: 2);
+        Press(Main, "m_playButton");
+        Stats[Key.st_levels_played] += 2;
+        Press(Play, "m_upgradeButton");
+        Assert.True(BuyFull.IsActive);
+        BuyFullNo();
+        Press(Upgrades, "m_continueButton");
+        Press(Play, "m_upgradeButton");
+        Assert.False(Messages.IsActive());
+        Press(Upgrades, "m_continueButton");
+        PressLevel(2);
+        Assert.Equal(Menu.None, Current);
+        Clean();
+    }
+
+    [Fact]
+    public void RateUs_FiveTimesAtMost()
+    {
+        Start(money: 10, played: 5);
+        for (int shown = 1; shown <= 5; shown++)
+        {
+            Assert.Equal(Util.Translate("msg_rateUs"), MessageText);
+            Assert.Equal(shown, Stats[Key.st_rateus_shown]);
+            Press(Messages, "m_NoButton");
+            Assert.True(GameWorld.RunUntil(() => FrontendManager.Instance().IsActive(), 30));
+            // Asked again after more than three quits, on the play or the main menu.
+            for (int i = 0; i < 4; i++)
+            {
+                EngineHost.SendApplicationPause(true);
+            }
+            Switch();
+        }
+        Assert.False(Messages.IsActive());
+        Assert.Equal(5, Stats[Key.st_rateus_shown]);
+
+        // A count started afresh: yes gives 500 and opens the store page.
+        Stats[Key.st_rateus_shown] = 0;
+        Switch();
+        Press(Messages, "m_rateUsBut");
+        Assert.Equal(510, Players.GetMoney());
+        Assert.True(Profile.Instance().IsRated);
+        Assert.StartsWith("https://play.google.com/store/apps/details?id=", Assert.Single(EngineHost.OpenedUrls));
+        Assert.True(GameWorld.RunUntil(() => Messages.IsActive(), 30));
+        Ok("thanksRateUs");
+        Clean();
+    }
+
+    [Fact]
+    public void PromotionServer_CoinsBannerFreeLevel()
+    {
+        // A malformed reply changes nothing.
+        using PromoServer server = new PromoServer("no reply here");
+        Start(money: 10, progress: 14, online: true);
+        Assert.True(Wait(() => server.Count > 0));
+        GameWorld.Frames(30);
+        Assert.Equal(10, Players.GetMoney());
+        Assert.Equal(0, Stats[Key.st_levels_free]);
+        Assert.False(Messages.IsActive());
+
+        // Points in tens: coins, on the main menu.
+        server.Reply = "{\"Points\":\"20\"}";
+        EngineHost.SendApplicationPause(false);
+        Assert.True(Wait(() => Messages.IsActive()));
+        Assert.Equal(30, Players.GetMoney());
+        Ok("gotCoins", "20");
+
+        // A banner reply, asked for by the locked level's banner: its image is fetched and cached,
+        // and the free-level button shows the banner.
+        server.Reply = "{\"Points\":\"0\",\"FeatureImage\":\"http:\\/\\/promo.test\\/img\\/promo.png\",\"FeatureLink\":\"http:\\/\\/promo.test\\/\",\"FeatureText\":\"Try it\"}";
+        Press(Main, "m_playButton");
+        PressLevel(14);
+        BannerBuyFullTrio trio = Field<BannerBuyFullTrio>(Messages, "m_bannerBuyFullTrio");
+        Assert.True(trio.IsActive);
+        string cached = Path.Combine(EngineHost.PersistentDataPath, "cachedbanners", "promo.png");
+        Assert.True(Wait(() => File.Exists(cached) && Field<bool>(CrossPromoHelper.Instance(), "m_hasBanner")));
+        Press(Field<SimpleButton>(trio, "m_butFreelevel"));
+        Banner banner = Field<Banner>(Messages, "m_banner");
+        Assert.True(GameWorld.RunUntil(() => banner.IsActive, 60));
+        Press(Field<SimpleButton>(banner, "m_noButton"));
+
+        // Points ending in a non-zero digit: a free level, which then starts.
+        server.Reply = "{\"Points\":\"1\"}";
+        EngineHost.SendApplicationPause(false);
+        Assert.True(Wait(() => Stats[Key.st_levels_free] == 1));
+        Assert.True(Wait(() => Messages.IsActive()));
+        Ok("thanksDownloading");
+        Assert.Equal(30, Players.GetMoney());
+        PressLevel(14);
+        Assert.Equal(Menu.None, Current);
+        Assert.Contains(server.Requests, r => r.StartsWith("GET http://promo.test/img/promo.png"));
+        Assert.Contains(server.Requests, r => r.StartsWith("POST http://"));
+        Clean();
+    }
+
+    // The promotion server's stand-in: a listener on 127.0.0.1 that HttpClient reaches through
+    // its proxy setting, so every request the game makes ends here. It answers "<file>.png" with
+    // a blank image and anything else with Reply; it stops itself after 40 requests or 60 s.
+    private sealed class PromoServer : IDisposable
+    {
+        private readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly CancellationTokenSource m_stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        public readonly List<string> Requests = new List<string>();
+        public volatile string Reply;
+
+        public int Count { get { lock (Requests) return Requests.Count; } }
+
+        public PromoServer(string reply)
+        {
+            Reply = reply;
+            m_listener.Start();
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)m_listener.LocalEndpoint).Port);
+            Task.Run(Serve);
+        }
+
+        private async Task Serve()
+        {
+            try
+            {
+                for (int n = 0; n < 40; n++)
+                {
+                    using TcpClient client = await m_listener.AcceptTcpClientAsync(m_stop.Token);
+                    NetworkStream stream = client.GetStream();
+                    string head = "";
+                    while (!head.EndsWith("\r\n\r\n"))
+                    {
+                        head += (char)stream.ReadByte();
+                    }
+                    int length = 0;
+                    foreach (string line in head.Split("\r\n"))
+                    {
+                        if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                        {
+                            length = int.Parse(line.Substring(15).Trim());
+                        }
+                    }
+                    await stream.ReadExactlyAsync(new byte[length], m_stop.Token);
+                    string request = head.Substring(0, head.IndexOf("\r\n"));
+                    lock (Requests)
+                    {
+                        Requests.Add(request);
+                    }
+                    byte[] body = request.Contains(".png ")
+                        ? File.ReadAllBytes(Path.Combine(EngineHost.DataPath, "Resources", "Graphics", "Upgrades", "Icons_0.png"))
+                        : Encoding.UTF8.GetBytes(Reply);
+                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                    await stream.WriteAsync(header, m_stop.Token);
+                    await stream.WriteAsync(body, m_stop.Token);
+                }
+            }
+            catch (Exception)
+            {
+                // Stopped, or a client went away: the stand-in ends.
+            }
+            finally
+            {
+                m_listener.Stop();
+            }
+        }
+
+        public void Dispose()
+        {
+            m_stop.Cancel();
+            m_listener.Stop();
+        }
+    }
+}
