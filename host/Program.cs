@@ -48,6 +48,10 @@ public static class Program
         {
             EngineHost.Frame(step);
         }
+        if (FrontendManager.TryInstance() != null)
+        {
+            Console.WriteLine("[host] frontend panel: " + FrontendManager.TryInstance().CurrentMenu);
+        }
         // Only a quit of the game's own sends OnApplicationQuit; reaching the frame count cuts the
         // run off, as a killed process is.
         if (EngineHost.QuitRequested)
