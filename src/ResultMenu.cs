@@ -38,6 +38,10 @@ public class ResultMenu : FrontendPanel
 		m_goalLabel.SetText("$ " + progress.GetGoal());
 		m_starGoalLabel.SetText("$ " + progress.GetStarGoal());
 		m_banked = false;
+
+		// The round's end has merged its loss chain into the statistics: after two lost rounds
+		// in a row the buy-upgrades hint shows (once).
+		CrossPromoHelper.OnCheckBuyUpgrades(SingletonGameObject<Profile>.Instance().ProfStatistics().GetStatistics()[Statistics.Key.st_cur_max_loose_chain]);
 	}
 
 	public override FrontendManager.Action Tick(float delta)
