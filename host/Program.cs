@@ -5,7 +5,7 @@ using UnityEngine;
 
 // The start: plays the engine's part. Sets the app's folders, registers the scene builders,
 // loads the first scene and runs frames until Application.Quit or the frame count.
-// Usage: Host [--frames N] [--step seconds] [--data <Assets dir>] [--save <dir>] [--online]
+// Usage: Host [--frames N] [--step seconds] [--data <Assets dir>] [--save <dir>]
 public static class Program
 {
     public static int Main(string[] args)
@@ -14,7 +14,6 @@ public static class Program
         float step = 1f / 30f;
         string data = null;
         string save = Path.GetFullPath("save");
-        bool online = false;
         for (int i = 0; i < args.Length; i++)
         {
             switch (args[i])
@@ -23,9 +22,8 @@ public static class Program
                 case "--step": step = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
                 case "--data": data = Path.GetFullPath(args[++i]); break;
                 case "--save": save = Path.GetFullPath(args[++i]); break;
-                case "--online": online = true; break;
                 default:
-                    Console.Error.WriteLine("Usage: Host [--frames N] [--step seconds] [--data <Assets dir>] [--save <dir>] [--online]");
+                    Console.Error.WriteLine("Usage: Host [--frames N] [--step seconds] [--data <Assets dir>] [--save <dir>]");
                     return 2;
             }
         }
@@ -35,10 +33,6 @@ public static class Program
         EngineHost.PersistentDataPath = save;
         EngineHost.TemporaryCachePath = Path.Combine(save, "cache");
         Directory.CreateDirectory(EngineHost.TemporaryCachePath);
-        if (online)
-        {
-            EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        }
         Console.WriteLine("[host] data " + EngineHost.DataPath + ", save " + save);
 
         SceneBuilders.SceneBuilt += name => Console.WriteLine("[host] frame " + EngineHost.FrameCount + ": scene " + name);

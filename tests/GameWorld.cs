@@ -17,6 +17,10 @@ public static class GameWorld
 {
     public const float Step = 1f / 30f;
 
+    // No test sends a request off this machine: HttpClient goes through a proxy on this machine,
+    // where nothing listens unless a test's own stand-in server does.
+    public static readonly System.Net.IWebProxy Offline = new System.Net.WebProxy("http://127.0.0.1:9");
+
     // The console (Debug.Log and its kin) since the last Fresh.
     public static StringWriter Output { get; private set; }
 
@@ -26,6 +30,10 @@ public static class GameWorld
     {
         EngineHost.Reset();
         ResetStatics();
+        if (!(System.Net.Http.HttpClient.DefaultProxy is System.Net.WebProxy))
+        {
+            System.Net.Http.HttpClient.DefaultProxy = Offline;
+        }
         save = save ?? Path.Combine(Path.GetTempPath(), "gameworld", Guid.NewGuid().ToString("N"));
         EngineHost.DataPath = SceneBuilders.FindAssets();
         EngineHost.PersistentDataPath = save;

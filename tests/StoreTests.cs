@@ -439,6 +439,7 @@ public class StoreTests
         {
             m_stop.Cancel();
             m_listener.Stop();
+            HttpClient.DefaultProxy = GameWorld.Offline;
         }
     }
 }
