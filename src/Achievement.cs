@@ -17,16 +17,20 @@ public class Achievement
 	[SerializeField]
 	protected string m_descKey = string.Empty;
 
+	// The running round whose served clients and food it follows, from Follow to EndGame.
+	protected CurrentSession m_session;
+
 	private bool m_achieved;
 	private string m_desc;
 
-	public virtual void Init()
+	public void Init()
 	{
 		OnLanguageChange();
 	}
 
-	public virtual void DeInit()
+	public void DeInit()
 	{
+		Release();
 	}
 
 	// By default the value is checked when a round starts and when it ends.
@@ -35,12 +39,14 @@ public class Achievement
 		Check();
 	}
 
-	public virtual void EndGame()
+	// The round has merged its tally into the profile by now, so it is let go first.
+	public void EndGame()
 	{
+		Release();
 		Check();
 	}
 
-	public virtual void OnLanguageChange()
+	public void OnLanguageChange()
 	{
 		m_desc = Util.Translate(m_descKey).Replace("{0}", m_goal.ToString());
 	}
@@ -109,22 +115,72 @@ public class Achievement
 	/// <summary>
 	/// The running round's tally, not yet merged into the profile; null outside a round.
 	/// </summary>
-	protected static CurrentSession Session()
+	private static CurrentSession Session()
 	{
 		return GameManager.IsAlive() ? GameManager.Instance().GetCurrentSession() : null;
 	}
 
 	/// <summary>
-	/// A saved statistic plus what the given round has added to it while that round still runs
+	/// A saved statistic plus what the followed round has added to it while that round still runs
 	/// (the round merges its tally into the profile when it ends).
 	/// </summary>
-	protected static int Stat(Statistics.Key key, CurrentSession session)
+	protected int Stat(Statistics.Key key)
 	{
 		int value = ProfileStats()[key];
-		if (session != null && session == Session())
+		if (m_session != null && m_session == Session())
 		{
-			value += session.GetStatistics()[key];
+			value += m_session.GetStatistics()[key];
 		}
 		return value;
+	}
+
+	/// <summary>
+	/// How many of count levels from first are finished (above 1, see LevelProgress), or
+	/// finished with the star goal.
+	/// </summary>
+	protected static int CountLevels(int first, int count, bool star)
+	{
+		LevelProgress progress = SingletonGameObject<Profile>.Instance().Progress();
+		int levels = 0;
+		for (int i = first; i < first + count; ++i)
+		{
+			if (star ? progress.IsComplitedWithStar(i) : progress.GetLevelResult(i) > 1)
+			{
+				levels++;
+			}
+		}
+		return levels;
+	}
+
+	/// <summary>
+	/// Follows the running round's served clients and food until EndGame or DeInit.
+	/// </summary>
+	protected void Follow()
+	{
+		Release();
+		m_session = Session();
+		if (m_session != null)
+		{
+			m_session.EventServedClient += OnServedClient;
+			m_session.EventServedFood += OnServedFood;
+		}
+	}
+
+	protected virtual void OnServedClient(int served)
+	{
+	}
+
+	protected virtual void OnServedFood(Statistics.Key key)
+	{
+	}
+
+	private void Release()
+	{
+		if (m_session != null)
+		{
+			m_session.EventServedClient -= OnServedClient;
+			m_session.EventServedFood -= OnServedFood;
+			m_session = null;
+		}
 	}
 }

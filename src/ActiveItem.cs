@@ -9,9 +9,6 @@ public class ActiveItem
 {
 	protected ScreenRect m_rect = new ScreenRect();
 
-	// Extra lift of the item while it is carried, in inches (added to ElementsManager's own).
-	protected Vector2 m_offsetDiff;
-
 	// Set for the frame when the item is hovered or can take the carried item; drawing clears it.
 	protected bool m_highLight;
 
@@ -30,9 +27,12 @@ public class ActiveItem
 		return m_rect;
 	}
 
+	/// <summary>
+	/// Extra lift while carried, in inches, over ElementsManager's own; no item has any.
+	/// </summary>
 	public Vector2 GetOffsetDiff()
 	{
-		return m_offsetDiff;
+		return Vector2.zero;
 	}
 
 	public void Activate()
@@ -52,7 +52,7 @@ public class ActiveItem
 	/// <summary>
 	/// The carried item follows the finger: position is its new centre in pixels.
 	/// </summary>
-	public virtual void Drag(Vector2 position)
+	public void Drag(Vector2 position)
 	{
 		m_rect.resultPos = position;
 	}

@@ -15,19 +15,10 @@ public class AllStarsAchievements : Achievement
 
 	protected override int GetValue()
 	{
-		LevelProgress progress = SingletonGameObject<Profile>.Instance().Progress();
 		int best = 0;
 		for (int location = 0; location < CLevel.ENDGAME / CLevel.LevelCount; ++location)
 		{
-			int stars = 0;
-			for (int i = 0; i < CLevel.LevelCount; ++i)
-			{
-				if (progress.IsComplitedWithStar(location * CLevel.LevelCount + i))
-				{
-					stars++;
-				}
-			}
-			best = Mathf.Max(best, stars);
+			best = Mathf.Max(best, CountLevels(location * CLevel.LevelCount, CLevel.LevelCount, true));
 		}
 		return best;
 	}

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Buy upgrades: the value is every grade bought in the locations plus the kitchen upgrades owned.

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Finish every level; the value is the number of levels finished.
@@ -15,16 +14,6 @@ public class CompleteGameAchievement : Achievement
 
 	protected override int GetValue()
 	{
-		LevelProgress progress = SingletonGameObject<Profile>.Instance().Progress();
-		int count = 0;
-		for (int i = 0; i < CLevel.ENDGAME; ++i)
-		{
-			// Above 1 is a finished level (see LevelProgress).
-			if (progress.GetLevelResult(i) > 1)
-			{
-				count++;
-			}
-		}
-		return count;
+		return CountLevels(0, CLevel.ENDGAME, false);
 	}
 }

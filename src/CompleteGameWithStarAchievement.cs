@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Finish every level with its star goal; the value is the number of star results.
@@ -15,15 +14,6 @@ public class CompleteGameWithStarAchievement : Achievement
 
 	protected override int GetValue()
 	{
-		LevelProgress progress = SingletonGameObject<Profile>.Instance().Progress();
-		int count = 0;
-		for (int i = 0; i < CLevel.ENDGAME; ++i)
-		{
-			if (progress.IsComplitedWithStar(i))
-			{
-				count++;
-			}
-		}
-		return count;
+		return CountLevels(0, CLevel.ENDGAME, true);
 	}
 }

@@ -15,7 +15,6 @@ public class FoodItem : KitchenItem
 	{
 		m_position = spawner.GetPosition();
 		m_size = spawner.GetSize();
-		m_offsetDiff = spawner.GetOffsetDiff();
 		SetObject(food);
 		Init(null);
 	}

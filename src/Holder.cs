@@ -1,13 +1,13 @@
 using System;
-using UnityEngine;
 
 /// <summary>
-/// Keeps one piece of ready food of its id until it is served.
+/// Keeps one piece of ready food of its id until it is served. Preparer keeps raw food the same
+/// way.
 /// </summary>
 [Serializable]
 public class Holder : KitchenItem
 {
-	private FoodItem m_food;
+	protected FoodItem m_food;
 
 	public bool isEmpty
 	{

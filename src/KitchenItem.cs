@@ -46,8 +46,7 @@ public class KitchenItem : ActiveItem
 		{
 			m_picture.Init(atlas, m_image);
 		}
-		m_rect = new ScreenRect(m_position, m_size, false);
-		m_rect.ConvertToScreen();
+		Reset();
 		m_highLight = false;
 
 		m_active = true;
@@ -64,13 +63,13 @@ public class KitchenItem : ActiveItem
 	/// <summary>
 	/// Places the item again for the current screen size.
 	/// </summary>
-	public virtual void Reset()
+	public void Reset()
 	{
 		m_rect = new ScreenRect(m_position, m_size, false);
 		m_rect.ConvertToScreen();
 	}
 
-	public virtual void DeInit()
+	public void DeInit()
 	{
 		if (!m_active)
 			return;

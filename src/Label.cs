@@ -23,11 +23,6 @@ public class Label
 
     private GUIStyle m_style = new GUIStyle();
 
-    public Label()
-    {
-
-    }
-
     public void Init()
     {
         m_font.Init();

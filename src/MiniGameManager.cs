@@ -16,7 +16,7 @@ public class MiniGameManager : Singleton<MiniGameManager>
 	/// Called by SceneHelper.CreateMiniGame when the minigame level is built. The piles are drawn
 	/// with the scene's "Coins" effect, the one the result screen shows.
 	/// </summary>
-	public void Create(MiniGameConfig config, CommonSettings commonSettings)
+	public void Create(MiniGameConfig config)
 	{
 		m_config = config;
 		m_coins = GameObject.Find("Coins").GetComponent<CoinsEffect>();

@@ -9,10 +9,6 @@ public class MoneyCollector
 {
 	private List<CoinsItem> m_coins = new List<CoinsItem>();
 
-	public MoneyCollector()
-	{
-	}
-
 	public void Init()
 	{
 		m_coins.Clear();

@@ -6,24 +6,12 @@ using UnityEngine;
 /// the spoil time more it spoils, unless kitchen upgrade 2 is bought.
 /// </summary>
 [Serializable]
-public class Preparer : KitchenItem
+public class Preparer : Holder
 {
 	[SerializeField] private float m_cookTime = 3f;
 	[SerializeField] private float m_spoilTime = 6f;
 
-	private FoodItem m_food;
 	private float m_time;
-
-	public bool isEmpty
-	{
-		get { return m_food == null; }
-	}
-
-	public void Init(CommonSettings settings)
-	{
-		m_food = null;
-		Init(settings.GetAtlas());
-	}
 
 	public override bool CanReceiveItem(ActiveItem item)
 	{
@@ -33,15 +21,8 @@ public class Preparer : KitchenItem
 
 	public override void ReceiveItem(ActiveItem item)
 	{
-		m_food = item as FoodItem;
-		m_food.MoveTo(this);
 		m_time = 0;
-		SingletonGameObject<TutorialManager>.Instance().OnDropItem();
-	}
-
-	public override void OnFoodTaken()
-	{
-		m_food = null;
+		base.ReceiveItem(item);
 	}
 
 	public override void Tick(float delta)

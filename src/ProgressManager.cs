@@ -65,12 +65,23 @@ public class ProgressManager : Singleton<ProgressManager>
 		if (m_plate != null)
 		{
 			m_plate.Init();
-			m_plate.AnimationEnded = OnStartCardEnded;
-			m_plate.Play(true);
+		}
+		PlayCard(true, OnStartCardEnded);
+	}
+
+	/// <summary>
+	/// Plays the plate's start or time-out card, then calls ended; with no plate, calls it at once.
+	/// </summary>
+	private void PlayCard(bool start, Animation3dTo2d.Delegate ended)
+	{
+		if (m_plate != null)
+		{
+			m_plate.AnimationEnded = ended;
+			m_plate.Play(start);
 		}
 		else
 		{
-			OnStartCardEnded();
+			ended();
 		}
 	}
 
@@ -120,16 +131,7 @@ public class ProgressManager : Singleton<ProgressManager>
 			m_inProgress = false;
 			m_ended = true;
 			HudManager.Instance().OnGameEnd(IsGoalAchieved());
-
-			if (m_plate != null)
-			{
-				m_plate.AnimationEnded = OnTimeOutCardEnded;
-				m_plate.Play(false);
-			}
-			else
-			{
-				OnTimeOutCardEnded();
-			}
+			PlayCard(false, OnTimeOutCardEnded);
 		}
 	}
 

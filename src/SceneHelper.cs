@@ -29,7 +29,7 @@ public class SceneHelper : SingletonGameObject<SceneHelper>
 	public void CreateMiniGame(MiniGameConfig config, CommonSettings commonSettings)
 	{
 		m_commonSettings = commonSettings;
-		MiniGameManager.Instance().Create(config, commonSettings);
+		MiniGameManager.Instance().Create(config);
 	}
 
 	/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Serve a number of clients, counted over every round.
@@ -7,8 +6,6 @@ using UnityEngine;
 [Serializable]
 public class ServeClientAchievement : Achievement
 {
-	private CurrentSession m_session;
-
 	public ServeClientAchievement()
 	{
 		m_goal = 100;
@@ -17,36 +14,16 @@ public class ServeClientAchievement : Achievement
 
 	public override void StartGame()
 	{
-		Release();
-		m_session = Session();
-		if (m_session != null)
-		{
-			m_session.EventServedClient += Check;
-		}
+		Follow();
 	}
 
-	public override void EndGame()
+	protected override void OnServedClient(int served)
 	{
-		Release();
-		Check();
-	}
-
-	public override void DeInit()
-	{
-		Release();
+		Check(served);
 	}
 
 	protected override int GetValue()
 	{
-		return Stat(Statistics.Key.st_clients_served, m_session);
-	}
-
-	private void Release()
-	{
-		if (m_session != null)
-		{
-			m_session.EventServedClient -= Check;
-			m_session = null;
-		}
+		return Stat(Statistics.Key.st_clients_served);
 	}
 }

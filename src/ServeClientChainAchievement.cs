@@ -11,7 +11,6 @@ public class ServeClientChainAchievement : Achievement
 	[SerializeField]
 	private bool m_levels = false;
 
-	private CurrentSession m_session;
 	private int m_chain;
 	private int m_lost;
 	private int m_best;
@@ -24,25 +23,12 @@ public class ServeClientChainAchievement : Achievement
 
 	public override void StartGame()
 	{
-		Release();
 		m_chain = 0;
 		m_lost = 0;
-		m_session = Session();
-		if (!m_levels && m_session != null)
+		if (!m_levels)
 		{
-			m_session.EventServedClient += OnServedClient;
+			Follow();
 		}
-	}
-
-	public override void EndGame()
-	{
-		Release();
-		Check();
-	}
-
-	public override void DeInit()
-	{
-		Release();
 	}
 
 	protected override int GetValue()
@@ -50,7 +36,7 @@ public class ServeClientChainAchievement : Achievement
 		return m_levels ? ProfileStats()[Statistics.Key.st_max_all_clients_served_chain] : m_best;
 	}
 
-	private void OnServedClient(int served)
+	protected override void OnServedClient(int served)
 	{
 		// A client lost since the last one served breaks the chain.
 		int lost = m_session.GetStatistics()[Statistics.Key.st_clients_lost];
@@ -62,14 +48,5 @@ public class ServeClientChainAchievement : Achievement
 		m_chain++;
 		m_best = Mathf.Max(m_best, m_chain);
 		Check();
-	}
-
-	private void Release()
-	{
-		if (m_session != null)
-		{
-			m_session.EventServedClient -= OnServedClient;
-			m_session = null;
-		}
 	}
 }

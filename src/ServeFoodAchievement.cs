@@ -10,8 +10,6 @@ public class ServeFoodAchievement : Achievement
 	[SerializeField]
 	private Statistics.Key m_food = Statistics.Key.st_served_pizza;
 
-	private CurrentSession m_session;
-
 	public ServeFoodAchievement()
 	{
 		m_goal = 100;
@@ -20,42 +18,16 @@ public class ServeFoodAchievement : Achievement
 
 	public override void StartGame()
 	{
-		Release();
-		m_session = Session();
-		if (m_session != null)
-		{
-			m_session.EventServedFood += OnServedFood;
-		}
+		Follow();
 	}
 
-	public override void EndGame()
+	protected override void OnServedFood(Statistics.Key key)
 	{
-		// The round has merged its tally into the profile by now.
-		Release();
 		Check();
-	}
-
-	public override void DeInit()
-	{
-		Release();
 	}
 
 	protected override int GetValue()
 	{
-		return Stat(m_food, m_session);
-	}
-
-	private void OnServedFood(Statistics.Key key)
-	{
-		Check();
-	}
-
-	private void Release()
-	{
-		if (m_session != null)
-		{
-			m_session.EventServedFood -= OnServedFood;
-			m_session = null;
-		}
+		return Stat(m_food);
 	}
 }

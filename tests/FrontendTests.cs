@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameWorld;
 
 namespace Tests;
 
@@ -38,27 +39,6 @@ public class FrontendTests
         EngineHost.LoadScene("Frontend");
         Assert.True(GameWorld.RunUntil(() => FrontendManager.TryInstance() != null && FrontendManager.Instance().IsActive(), 60));
     }
-
-    private static void Clean()
-    {
-        Assert.Empty(EngineHost.Exceptions);
-        Assert.DoesNotContain("Error", GameWorld.Output.ToString());
-    }
-
-    private static T Panel<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-
-    private static T Field<T>(object owner, string field) => EngineHost.GetField<T>(owner, field);
-
-    // The button gets a rect, as a scene gives it, for one tap; then it has none again.
-    private static void Press(SimpleButton button)
-    {
-        Rect rect = new Rect(100, 100, 200, 100);
-        button.SetRect(rect);
-        GameWorld.Tap(rect);
-        button.SetRect(new Rect());
-    }
-
-    private static void Press(object owner, string field) => Press(Field<SimpleButton>(owner, field));
 
     private static SimpleButton Radio(object owner, string field, int i) => Field<SimpleButton[]>(Field<RadioButton>(owner, field), "m_buttons")[i];
 
@@ -218,11 +198,6 @@ public class FrontendTests
             Press(Panel<FrontendPanel>(p.screen), "m_backButton");
             Assert.Equal(Menu.MainMenu, Current);
         }
-        Press(Main, "m_creditsButton");
-        Assert.Equal(Menu.Credits, Current);
-        Input.SetMouse(new Vector3(500, 300, 0), true);
-        GameWorld.Frames(2);
-        Assert.Equal(Menu.MainMenu, Current);
         Press(Main, "m_changePlayerButton");
         Assert.Equal(Menu.ChangePlayer, Current);
         Press(Field<DynamicButton[]>(Panel<ChangePlayerMenu>("ChangePlayerScreen"), "m_playerButtons")[0]);

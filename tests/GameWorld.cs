@@ -133,4 +133,55 @@ public static class GameWorld
         EngineHost.Type(text);
         EngineHost.Frame(Step);
     }
+
+    public static T Field<T>(object owner, string field) => EngineHost.GetField<T>(owner, field);
+
+    // The component of the scene object with that name.
+    public static T Panel<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+    // The button gets a rect, as a scene gives it, for one tap; then it has none again.
+    public static void Press(SimpleButton button)
+    {
+        Rect rect = new Rect(100, 100, 200, 100);
+        button.SetRect(rect);
+        Tap(rect);
+        button.SetRect(new Rect());
+    }
+
+    public static void Press(object owner, string button) => Press(Field<SimpleButton>(owner, button));
+
+    // The exceptions and the console, for a failed assertion's message.
+    public static string Log() => string.Join("\n", EngineHost.Exceptions) + Output;
+
+    // No exception thrown and no error logged.
+    public static void Clean()
+    {
+        Xunit.Assert.True(EngineHost.Exceptions.Count == 0, Log());
+        Xunit.Assert.DoesNotContain("Error", Output.ToString());
+    }
+
+    // Player Ann made in the frontend of a first run and saved (`profile` adds to her profile
+    // before the save). Returns the save folder.
+    public static string SaveWithPlayer(Action profile = null)
+    {
+        string save = Fresh();
+        EngineHost.LoadScene("Frontend");
+        Frames(1);
+        Profile.Instance().Players().SetCurrentPlayer(0);
+        Profile.Instance().CreatePlayer("Ann", 1, false);
+        profile?.Invoke();
+        Profile.Instance().Save();
+        return save;
+    }
+
+    // The game started again on that save: the logos, then the frontend, which takes input half a
+    // second after it loads. `scene` sets the first scene's values before its objects start.
+    public static void StartOn(string save, Action scene = null)
+    {
+        Fresh(save);
+        EngineHost.LoadScene(SceneBuilders.FirstScene);
+        scene?.Invoke();
+        Xunit.Assert.True(RunUntil(() => EngineHost.LoadedScene == "Frontend", 30), Log());
+        Frames(20);
+    }
 }

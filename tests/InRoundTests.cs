@@ -1,111 +1,26 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameWorld;
+using static Tests.PlayLevelTests;
 
 namespace Tests;
 
 using Assert = Xunit.Assert;
-using Object = UnityEngine.Object;
 
 // What happens in a round of Italy's first level besides the kitchen, played as a user would:
 // the pause menu, achievements earned in play, tutorials, the hint after lost rounds. Achievement
 // goals and tutorial messages are scene values: the tests give them as a scene would.
 public class InRoundTests
 {
-    static readonly Vector2 Lemonade = new Vector2(0.08f, 0.88f), Dough = new Vector2(0.2f, 0.88f), Oven = new Vector2(0.08f, 0.68f);
+    static FrontendPanel HudPanel() { return HudManager.Instance().GetCurrentPanel(); }
 
-    // Seat i: centre (0.1 + 0.2 i, 0.3), 0.12 x 0.3 of the screen.
-    static Vector2 Seat(int i) { return new Vector2(0.1f + 0.2f * i, 0.3f); }
-
-    static Touch Finger(Vector2 at, TouchPhase phase)
-    {
-        return new Touch(new Vector2(at.x * Screen.width, (1 - at.y) * Screen.height), phase);
-    }
-
-    static void Drag(Vector2 from, Vector2 to)
-    {
-        Input.SetTouches(Finger(from, TouchPhase.Began));
-        EngineHost.Frame(GameWorld.Step);
-        for (int i = 0; i < 8; i++)
-        {
-            Input.SetTouches(Finger(to, TouchPhase.Moved));
-            EngineHost.Frame(GameWorld.Step);
-        }
-        GameWorld.Frames(2);
-    }
-
-    static T Field<T>(object target, string field) { return EngineHost.GetField<T>(target, field); }
-
-    // A tap on the button, given a rect for it, which it gives back afterwards.
-    static void Press(object owner, string button)
-    {
-        ButtonArea area = Field<ButtonArea>(Field<DynamicButton>(owner, button), "m_buttonArea");
-        Rect rect = new Rect(800, 450, 200, 100);
-        area.SetAreaRect(rect);
-        GameWorld.Tap(rect);
-        area.SetAreaRect(new Rect());
-    }
-
-    static FrontendPanel Panel() { return HudManager.Instance().GetCurrentPanel(); }
-
-    static bool Waiting(int seat)
-    {
-        return CustomerManager.Instance().GetActiveCustomers().Any(c => c.GetPlace() == seat && c.GetState() == Customer.State.Waiting);
-    }
-
-    // Until the round runs, and a frame more: the kitchen takes touches from its first frame on.
-    static bool InProgress()
-    {
-        bool running = GameWorld.RunUntil(() => ProgressManager.Instance().IsGameInProgress(), 120);
-        GameWorld.Frames(1);
-        return running;
-    }
-
-    static bool RoundOver() { return GameWorld.RunUntil(() => Panel() is ResultMenu, 1500); }
+    static bool RoundOver() { return GameWorld.RunUntil(() => HudPanel() is ResultMenu, 1500); }
 
     static Statistics Stats() { return Profile.Instance().ProfStatistics().GetStatistics(); }
 
     static int Saved(string key) { return Singleton<BinaryStorage>.Instance().GetInt(key); }
-
-    // Player "Ann" (or the one on the given save), the frontend, level 1 from the play menu; the
-    // seats placed. `scene` sets the first scene's values before its objects start.
-    static string StartLevel(Action scene = null, string save = null)
-    {
-        if (save == null)
-        {
-            save = GameWorld.Fresh();
-            EngineHost.LoadScene("Frontend");
-            GameWorld.Frames(1);
-            Profile.Instance().Players().SetCurrentPlayer(0);
-            Profile.Instance().CreatePlayer("Ann", 1, false);
-            Profile.Instance().Save();
-        }
-        GameWorld.Fresh(save);
-        EngineHost.LoadScene(SceneBuilders.FirstScene);
-        scene?.Invoke();
-        Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend", 30), Log());
-        GameWorld.Frames(20);
-        Press(Object.FindObjectOfType<MainMenu>(), "m_playButton");
-        Press(Object.FindObjectOfType<PlayMenu>(), "m_playButton");
-        Assert.True(EngineHost.LoadedScene == "MainGame", Log());
-        Rect[] seats = Enumerable.Range(0, 5).Select(i => new Rect(Seat(i).x, Seat(i).y, 0.12f, 0.3f)).ToArray();
-        EngineHost.SetField(CustomerManager.Instance(), "m_customerRects", seats);
-        EngineHost.SetField(CustomerManager.Instance(), "m_placesRects", seats);
-        return save;
-    }
-
-    static string Log()
-    {
-        return string.Join("\n", EngineHost.Exceptions) + GameWorld.Output;
-    }
-
-    static void AssertClean()
-    {
-        Assert.True(EngineHost.Exceptions.Count == 0, Log());
-        Assert.DoesNotContain("Error: ", GameWorld.Output.ToString());
-    }
 
     [Fact]
     public void ThePauseMenuStopsTheRoundAndLeadsOnFromIt()
@@ -121,28 +36,28 @@ public class InRoundTests
         Assert.True(ElementsManager.Instance().IsCarryingItem());
         Input.SetTouches(Finger(Seat(2), TouchPhase.Moved));
         GameWorld.Escape();
-        PauseMenu pause = Assert.IsType<PauseMenu>(Panel());
+        PauseMenu pause = Assert.IsType<PauseMenu>(HudPanel());
         Assert.False(ElementsManager.Instance().IsCarryingItem());
         Assert.False(music.isPlaying);
         float time = ProgressManager.Instance().GetCurrentTime();
 
         // Options and help open over the round and come back to the pause menu.
         Press(pause, "m_optionsButton");
-        Press(Assert.IsType<OptionsMenu>(Panel()), "m_backButton");
-        Assert.Same(pause, Panel());
+        Press(Assert.IsType<OptionsMenu>(HudPanel()), "m_backButton");
+        Assert.Same(pause, HudPanel());
         Press(pause, "m_helpButton");
-        Press(Assert.IsType<HelpMenu>(Panel()), "m_backButton");
-        Assert.Same(pause, Panel());
+        Press(Assert.IsType<HelpMenu>(HudPanel()), "m_backButton");
+        Assert.Same(pause, HudPanel());
         Assert.Equal(time, ProgressManager.Instance().GetCurrentTime());
 
         // Resume: on from where it was; the clock's button pauses again.
         Press(pause, "m_resumeButton");
-        Assert.Null(Panel());
+        Assert.Null(HudPanel());
         Assert.True(music.isPlaying);
         GameWorld.Frames(10);
         Assert.True(ProgressManager.Instance().GetCurrentTime() > time);
         Press(Field<Clock>(HudManager.Instance(), "m_clock"), "m_pauseButton");
-        Assert.Same(pause, Panel());
+        Assert.Same(pause, HudPanel());
 
         // Retry: the round ends and the level starts again.
         CurrentSession first = GameManager.Instance().GetCurrentSession();
@@ -157,7 +72,7 @@ public class InRoundTests
         EngineHost.SendApplicationPause(true);
         EngineHost.SendApplicationPause(false);
         GameWorld.Frames(3);
-        Assert.Same(pause, Panel());
+        Assert.Same(pause, HudPanel());
         Assert.True(MainManager.Instance().IsPause() && Time.timeScale == 0 && !music.isPlaying);
 
         // Quit: the round ends (its customer served counts) and the main menu shows.
@@ -165,13 +80,13 @@ public class InRoundTests
         Assert.Equal(1, Stats()[Statistics.Key.st_clients_served]);
         Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend" && FrontendManager.Instance().CurrentMenu == FrontendManager.Menu.MainMenu, 60), Log());
         Assert.False(MainManager.Instance().IsPause());
-        AssertClean();
+        Clean();
     }
 
     [Fact]
     public void AchievementsAreEarnedInPlayOnceAndKept()
     {
-        StartLevel(() =>
+        StartLevel(scene: () =>
         {
             AchievementManager scene = Object.FindObjectOfType<AchievementManager>();
             void Set(string achievement, string field, object value) { EngineHost.SetField(Field<Achievement>(scene, achievement), field, value); }
@@ -201,8 +116,7 @@ public class InRoundTests
 
         // A pizza to the next customer: two served in a row.
         Assert.True(GameWorld.RunUntil(() => Waiting(0)), Log());
-        Drag(Dough, Oven);
-        GameWorld.Frames(95);
+        Cook(Dough, Oven);
         Drag(Oven, Seat(0));
         Assert.True(all[3].IsAchieved() && all[13].IsAchieved());
 
@@ -212,14 +126,14 @@ public class InRoundTests
         Assert.False(all[1].IsAchieved() || all[0].IsAchieved() || all[18].IsAchieved());
 
         // The level won and banked: the next round's start finds it completed; no upgrade bought.
-        Press(Panel(), "m_continueButton");
-        Press(Panel(), "m_playButton");
+        Press(HudPanel(), "m_continueButton");
+        Press(HudPanel(), "m_playButton");
         Assert.True(InProgress(), Log());
         Assert.True(all[18].IsAchieved() && !all[11].IsAchieved());
         Assert.Equal(7, all.Count(a => a.IsAchieved()));
         Assert.Equal(7, Profile.Instance().Players().GetScoops());
         Assert.Equal(7, Enumerable.Range(0, all.Count).Count(i => Saved("Ann_ach_" + i) == 1));
-        AssertClean();
+        Clean();
     }
 
     // Two tutorial messages as a scene gives them: a tap hint at the start of level 1 that pauses
@@ -248,7 +162,7 @@ public class InRoundTests
     [Fact]
     public void TutorialsStartOnTheirEventsAndAreDoneOnce()
     {
-        string save = StartLevel(Tutorials);
+        string save = StartLevel(scene: Tutorials);
         // The start hint shows and holds the round before its start card ends.
         GameWorld.Frames(30);
         TutorialMessage hint = TutorialManager.Instance().GetCurrentTutorial();
@@ -270,16 +184,16 @@ public class InRoundTests
         GameWorld.Frames(2);
         Assert.False(TutorialManager.Instance().Active());
         Assert.Equal(1, Saved("Ann_tutorial_1"));
-        AssertClean();
+        Clean();
 
         // The game quit and started again on its save: neither shows again.
         EngineHost.SendApplicationQuit();
-        StartLevel(Tutorials, save);
+        StartLevel(scene: Tutorials, save: save);
         Assert.True(InProgress(), Log());
         Input.SetTouches(Finger(Lemonade, TouchPhase.Began));
         GameWorld.Frames(3);
         Assert.False(TutorialManager.Instance().Active());
-        AssertClean();
+        Clean();
     }
 
     [Fact]
@@ -289,7 +203,7 @@ public class InRoundTests
         SystemMessageManager dialog = SystemMessageManager.Instance();
         Assert.True(RoundOver(), Log());
         Assert.False(dialog.IsActive());
-        Press(Panel(), "m_retryButton");
+        Press(HudPanel(), "m_retryButton");
 
         Assert.True(RoundOver(), Log());
         Assert.Equal(2, Stats()[Statistics.Key.st_cur_max_loose_chain]);
@@ -298,11 +212,11 @@ public class InRoundTests
         Press(dialog, "m_okButton");
         Assert.False(dialog.IsActive());
         GameWorld.Frames(10);
-        Press(Panel(), "m_retryButton");
+        Press(HudPanel(), "m_retryButton");
 
         Assert.True(RoundOver(), Log());
         Assert.Equal(3, Stats()[Statistics.Key.st_cur_max_loose_chain]);
         Assert.False(dialog.IsActive());
-        AssertClean();
+        Clean();
     }
 }

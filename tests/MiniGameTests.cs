@@ -1,59 +1,34 @@
 using UnityEngine;
 using Xunit;
+using static GameWorld;
 
 namespace Tests;
 
 using Assert = Xunit.Assert;
 
 // A location's minigame from the play menu's minigame button: coins tapped, the time run out, the
-// result screen counting up, then continue.
+// result screen counting up, then continue; after the last one, the game over (cutscene 5).
 public class MiniGameTests
 {
-    static void Press(DynamicButton button)
-    {
-        Rect rect = new Rect(800, 450, 200, 100);
-        EngineHost.GetField<ButtonArea>(button, "m_buttonArea").SetAreaRect(rect);
-        GameWorld.Tap(rect);
-        GameWorld.Frames(1);
-    }
-
-    static void AssertClean()
-    {
-        Assert.Empty(EngineHost.Exceptions);
-        Assert.DoesNotContain("Error: ", GameWorld.Output.ToString());
-    }
-
-    static string Log()
-    {
-        return string.Join("\n", EngineHost.Exceptions) + GameWorld.Output;
-    }
-
     // A player with `levels` levels done, the frontend, then the play menu's minigame button
     // (the active one when the play menu selected the minigame itself); back when the round runs.
     static void StartMiniGame(int levels, bool selected)
     {
-        string save = GameWorld.Fresh();
-        EngineHost.LoadScene("Frontend");
-        GameWorld.Frames(1);
-        Profile.Instance().Players().SetCurrentPlayer(0);
-        Profile.Instance().CreatePlayer("Ann", 1, false);
-        for (int i = 0; i < levels; i++)
+        StartOn(SaveWithPlayer(() =>
         {
-            Profile.Instance().Progress().UnlockNextLevelWithStar();
-        }
-        // The counter stops at the last level; all done means that one finished too.
-        if (levels == CLevel.ENDGAME)
-        {
-            EngineHost.GetField<System.Collections.Generic.List<int>>(Profile.Instance().Progress(), "m_progress")[levels - 1] = 4;
-            Profile.Instance().Progress().Save();
-        }
-        Profile.Instance().Save();
-        GameWorld.Fresh(save);
-        EngineHost.LoadScene(SceneBuilders.FirstScene);
-        Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend", 30), Log());
-        GameWorld.Frames(20);
-        Press(EngineHost.GetField<DynamicButton>(Object.FindObjectOfType<MainMenu>(), "m_playButton"));
-        PlayTable table = EngineHost.GetField<PlayTable[]>(Object.FindObjectOfType<PlayMenu>(), "m_table")[MainManager.Instance().GetCurrentLocation()];
+            for (int i = 0; i < levels; i++)
+            {
+                Profile.Instance().Progress().UnlockNextLevelWithStar();
+            }
+            // The counter stops at the last level; all done means that one finished too.
+            if (levels == CLevel.ENDGAME)
+            {
+                Field<System.Collections.Generic.List<int>>(Profile.Instance().Progress(), "m_progress")[levels - 1] = 4;
+                Profile.Instance().Progress().Save();
+            }
+        }));
+        Press(Object.FindObjectOfType<MainMenu>(), "m_playButton");
+        PlayTable table = Field<PlayTable[]>(Object.FindObjectOfType<PlayMenu>(), "m_table")[MainManager.Instance().GetCurrentLocation()];
         Press(selected ? table.GetActiveMinigameButton() : table.GetMinigameButton());
         Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "MainGame", 10), Log());
         Assert.True(MainManager.Instance().IsMiniGame() && GameManager.Instance().IsMiniGameLoaded());
@@ -82,7 +57,7 @@ public class MiniGameTests
         // A taken pile is gone until its respawn time, so a second tap earns nothing.
         TapPile(0);
         Assert.Equal(20, ProgressManager.Instance().GetProfit());
-        Label money = EngineHost.GetField<Label>(HudManager.Instance().GetMiniGameHud(), "m_moneyCounter");
+        Label money = Field<Label>(HudManager.Instance().GetMiniGameHud(), "m_moneyCounter");
         Assert.Equal("$ 20", money.GetText());
         GameWorld.Frames(60);
         TapPile(0);
@@ -92,22 +67,22 @@ public class MiniGameTests
         Assert.True(GameWorld.RunUntil(() => Result() != null, 1000), Log());
         Assert.Equal(30, Profile.Instance().Players().GetMoney());
         GameWorld.Frames(1);
-        Assert.Equal("$ 2", EngineHost.GetField<Label>(Result(), "m_earnTodayLabel").GetText());
+        Assert.Equal("$ 2", Field<Label>(Result(), "m_earnTodayLabel").GetText());
         GameWorld.Frames(20);
-        Assert.Equal("$ 30", EngineHost.GetField<Label>(Result(), "m_earnTodayLabel").GetText());
-        Assert.Equal("$ 30", EngineHost.GetField<Label>(Result(), "m_curBalanceLabel").GetText());
+        Assert.Equal("$ 30", Field<Label>(Result(), "m_earnTodayLabel").GetText());
+        Assert.Equal("$ 30", Field<Label>(Result(), "m_curBalanceLabel").GetText());
         Assert.Equal(1, Profile.Instance().ProfStatistics().GetStatistics()[Statistics.Key.st_minigames_played]);
 
-        Press(EngineHost.GetField<DynamicButton>(Result(), "m_continueButton"));
+        Press(Result(), "m_continueButton");
         Assert.True(HudManager.Instance().IsPlayMenu());
         Assert.Equal(1, MainManager.Instance().GetCurrentLocation());
         Assert.Equal(0, MainManager.Instance().GetCurrentLevel());
         Assert.Equal(30, new BinaryStorage().GetInt("money_01"));
-        AssertClean();
+        Clean();
     }
 
     [Fact]
-    public void TheLastMinigamePlaysTheGameOverCutsceneOnceAndEndsTheGame()
+    public void TheLastMinigamePlaysTheGameOverCutsceneOnceAndEndsTheGameThenTheMusicResumes()
     {
         StartMiniGame(CLevel.ENDGAME, false);
         Assert.Equal(4, MainManager.Instance().GetCurrentLocation());
@@ -115,11 +90,19 @@ public class MiniGameTests
         Assert.NotNull(GameObject.Find("Cutscene"));
         Assert.Equal(16, Profile.Instance().ProfStatistics().GetStatistics()[Statistics.Key.st_minigames_played]);
 
-        Press(EngineHost.GetField<DynamicButton>(Result(), "m_continueButton"));
+        Press(Result(), "m_continueButton");
         Assert.True(CutsceneManager.Instance().IsActive(), Log());
         Assert.True(Profile.Instance().Progress().GameEnded);
         Assert.Equal(1, Singleton<BinaryStorage>.Instance().GetInt("Ann_game_comleted_"));
         Assert.Equal(4, MainManager.Instance().GetCurrentLocation());
-        AssertClean();
+
+        // When the cutscene ends, the game's music resumes over the play menu.
+        AudioSource music = GameManager.Instance().audio;
+        Assert.False(music.isPlaying);
+        Assert.True(GameWorld.RunUntil(() => !CutsceneManager.Instance().IsActive(), 400), Log());
+        Assert.Null(GameObject.Find("Cutscene"));
+        Assert.True(music.isPlaying);
+        Assert.True(HudManager.Instance().IsPlayMenu());
+        Clean();
     }
 }

@@ -1,29 +1,33 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameWorld;
 
 namespace Tests;
 
 using Assert = Xunit.Assert;
+using Object = UnityEngine.Object;
 
 // A level played through the real code, from the play menu to its result, with taps and drags
 // where the level data puts the kitchen and where the test, as a scene would, puts the seats.
+// InRoundTests plays its rounds with the same helpers.
 public class PlayLevelTests
 {
     // Italy's kitchen (Levels/Italy/CommonSettings): centres in screen fractions.
-    static readonly Vector2 Lemonade = new Vector2(0.08f, 0.88f), Dough = new Vector2(0.2f, 0.88f), Pasta = new Vector2(0.32f, 0.88f);
-    static readonly Vector2 Oven = new Vector2(0.08f, 0.68f), Stove = new Vector2(0.32f, 0.68f), Table = new Vector2(0.64f, 0.68f);
+    internal static readonly Vector2 Lemonade = new Vector2(0.08f, 0.88f), Dough = new Vector2(0.2f, 0.88f), Pasta = new Vector2(0.32f, 0.88f);
+    internal static readonly Vector2 Oven = new Vector2(0.08f, 0.68f), Stove = new Vector2(0.32f, 0.68f), Table = new Vector2(0.64f, 0.68f);
 
     // Seat i: centre (0.1 + 0.2 i, 0.3), 0.12 x 0.3 of the screen.
-    static Vector2 Seat(int i) { return new Vector2(0.1f + 0.2f * i, 0.3f); }
+    internal static Vector2 Seat(int i) { return new Vector2(0.1f + 0.2f * i, 0.3f); }
 
-    static Touch Finger(Vector2 at, TouchPhase phase)
+    internal static Touch Finger(Vector2 at, TouchPhase phase)
     {
         return new Touch(new Vector2(at.x * Screen.width, (1 - at.y) * Screen.height), phase);
     }
 
     // Touch, hold over the target while the carried food lifts, release; then a frame without a finger.
-    static void Drag(Vector2 from, Vector2 to)
+    internal static void Drag(Vector2 from, Vector2 to)
     {
         Input.SetTouches(Finger(from, TouchPhase.Began));
         EngineHost.Frame(GameWorld.Step);
@@ -36,7 +40,7 @@ public class PlayLevelTests
     }
 
     // Raw food onto a preparer, left there for its cook time (3 s).
-    static void Cook(Vector2 spawner, Vector2 preparer)
+    internal static void Cook(Vector2 spawner, Vector2 preparer)
     {
         Drag(spawner, preparer);
         Assert.NotNull(Food(preparer));
@@ -47,7 +51,7 @@ public class PlayLevelTests
     static FoodItem Food(Vector2 place)
     {
         Vector2 at = new Vector2(place.x * Screen.width, place.y * Screen.height);
-        return EngineHost.GetField<System.Collections.Generic.List<ActiveItem>>(ElementsManager.Instance(), "m_elements")
+        return Field<System.Collections.Generic.List<ActiveItem>>(ElementsManager.Instance(), "m_elements")
             .OfType<FoodItem>().FirstOrDefault(f => f.GetCollisionRect().resultRect.Contains(at));
     }
 
@@ -57,19 +61,12 @@ public class PlayLevelTests
         GameWorld.Frames(1);
     }
 
-    static void Press(DynamicButton button)
-    {
-        Rect rect = new Rect(800, 450, 200, 100);
-        EngineHost.GetField<ButtonArea>(button, "m_buttonArea").SetAreaRect(rect);
-        GameWorld.Tap(rect);
-    }
-
     static Customer At(int seat)
     {
         return CustomerManager.Instance().GetActiveCustomers().FirstOrDefault(c => c.GetPlace() == seat);
     }
 
-    static bool Waiting(int seat)
+    internal static bool Waiting(int seat)
     {
         Customer c = At(seat);
         return c != null && c.GetState() == Customer.State.Waiting;
@@ -80,51 +77,43 @@ public class PlayLevelTests
         return HudManager.Instance().GetCurrentPanel() as ResultMenu;
     }
 
-    // A player, the frontend, then a level from the play menu (past Italy, with the full game);
-    // the seats placed before the round is built.
-    static void StartLevel(int level, int location = 0)
+    // A player (with the full game past Italy; or the one on the given save), the frontend, then a
+    // level from the play menu; the seats placed before the round is built. `scene` sets the first
+    // scene's values before its objects start. Returns the save folder.
+    internal static string StartLevel(int level = 0, int location = 0, Action scene = null, string save = null)
     {
-        string save = GameWorld.Fresh();
-        EngineHost.LoadScene("Frontend");
-        GameWorld.Frames(1);
-        Profile.Instance().Players().SetCurrentPlayer(0);
-        Profile.Instance().CreatePlayer("Ann", 1, false);
-        if (location > 0)
-            Profile.Instance().UnlockFullGame();
-        Profile.Instance().Save();
-        GameWorld.Fresh(save);
-        EngineHost.LoadScene(SceneBuilders.FirstScene);
-        Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend", 30), Log());
-        // The frontend takes input half a second after it loads.
-        GameWorld.Frames(20);
-        Press(EngineHost.GetField<DynamicButton>(Object.FindObjectOfType<MainMenu>(), "m_playButton"));
+        save = save ?? SaveWithPlayer(() =>
+        {
+            if (location > 0)
+                Profile.Instance().UnlockFullGame();
+        });
+        StartOn(save, scene);
+        Press(Object.FindObjectOfType<MainMenu>(), "m_playButton");
         Assert.Equal(FrontendManager.Menu.PlayMenu, FrontendManager.Instance().CurrentMenu);
         MainManager.Instance().SetCurrentLocation(location);
         MainManager.Instance().SetCurrentLevel(level);
-        Press(EngineHost.GetField<DynamicButton>(Object.FindObjectOfType<PlayMenu>(), "m_playButton"));
+        Press(Object.FindObjectOfType<PlayMenu>(), "m_playButton");
         Assert.True(EngineHost.LoadedScene == "MainGame", "location " + location + Log());
 
         Rect[] seats = Enumerable.Range(0, 5).Select(i => new Rect(Seat(i).x, Seat(i).y, 0.12f, 0.3f)).ToArray();
         EngineHost.SetField(CustomerManager.Instance(), "m_customerRects", seats);
         EngineHost.SetField(CustomerManager.Instance(), "m_placesRects", seats);
-        Assert.True(GameWorld.RunUntil(() => ProgressManager.Instance().IsGameInProgress(), 120), Log());
+        return save;
     }
 
-    static string Log()
+    // Until the round runs, and a frame more: the kitchen takes touches from its first frame on.
+    internal static bool InProgress()
     {
-        return string.Join("\n", EngineHost.Exceptions) + GameWorld.Output;
-    }
-
-    static void AssertClean()
-    {
-        Assert.Empty(EngineHost.Exceptions);
-        Assert.DoesNotContain("Error: ", GameWorld.Output.ToString());
+        bool running = GameWorld.RunUntil(() => ProgressManager.Instance().IsGameInProgress(), 120);
+        GameWorld.Frames(1);
+        return running;
     }
 
     [Fact]
     public void LevelOnePlaysFromThePlayMenuToItsSavedResult()
     {
-        StartLevel(0);
+        StartLevel();
+        Assert.True(InProgress(), Log());
         // Customers come in CustomerManager's seat order (2, 0, 4, 3); the first wants a lemonade.
         Assert.True(GameWorld.RunUntil(() => Waiting(2)), Log());
         Assert.Equal("lemonade", At(2).GetOrders()[0].GetObject().GetId());
@@ -153,11 +142,11 @@ public class PlayLevelTests
 
         Assert.True(GameWorld.RunUntil(() => Result() != null, 600), Log());
         Assert.False(ProgressManager.Instance().IsGameInProgress());
-        Assert.Equal("$ " + profit, EngineHost.GetField<Label>(Result(), "m_profitLabel").GetText());
-        Assert.Equal("$ 30", EngineHost.GetField<Label>(Result(), "m_goalLabel").GetText());
-        Assert.Equal("$ 55", EngineHost.GetField<Label>(Result(), "m_starGoalLabel").GetText());
+        Assert.Equal("$ " + profit, Field<Label>(Result(), "m_profitLabel").GetText());
+        Assert.Equal("$ 30", Field<Label>(Result(), "m_goalLabel").GetText());
+        Assert.Equal("$ 55", Field<Label>(Result(), "m_starGoalLabel").GetText());
 
-        Press(EngineHost.GetField<DynamicButton>(Result(), "m_continueButton"));
+        Press(Result(), "m_continueButton");
         Assert.True(HudManager.Instance().IsPlayMenu());
 
         // What the save holds: the money, the statistics, the next level open.
@@ -171,13 +160,14 @@ public class PlayLevelTests
         Assert.Equal(1, disk.GetInt("Ann_stat_st_levels_played"));
         Assert.Equal(1, disk.GetInt("Ann_current_level"));
         Assert.Equal(3, disk.GetInt("Ann_level_progress_0"));
-        AssertClean();
+        Clean();
     }
 
     [Fact]
     public void TheKitchenTakesOnlyWhatFitsAndFoodSpoils()
     {
-        StartLevel(0);
+        StartLevel();
+        Assert.True(InProgress(), Log());
         Assert.True(GameWorld.RunUntil(() => Waiting(2)), Log());
 
         // Raw pasta for a customer who wants lemonade: refused, it goes to a free stove instead.
@@ -210,7 +200,7 @@ public class PlayLevelTests
         Assert.False(Food(Oven).IsSpoiled());
         Drag(Oven, Seat(0));
         Assert.True(At(0).IsSatisfied());
-        AssertClean();
+        Clean();
     }
 
     [Fact]
@@ -218,6 +208,7 @@ public class PlayLevelTests
     {
         // Level 5: six customers come within 16 s, all patient for 21 s.
         StartLevel(4);
+        Assert.True(InProgress(), Log());
         Assert.True(GameWorld.RunUntil(() => CustomerManager.Instance().GetActiveCustomers().Any(c => c.GetState() == Customer.State.Queue), 700), Log());
         Customer queued = CustomerManager.Instance().GetActiveCustomers().Single(c => c.GetState() == Customer.State.Queue);
         Assert.Equal(-1, queued.GetPlace());
@@ -226,16 +217,17 @@ public class PlayLevelTests
         // The first leaves unserved at the end of its patience; the queued one takes its seat.
         Assert.True(GameWorld.RunUntil(() => queued.GetPlace() == 2, 400), Log());
         Assert.Equal(5, CustomerManager.Instance().GetUnservedCustomersCount());
-        AssertClean();
+        Clean();
     }
 
     [Fact]
     public void ALostRoundKeepsTheLevelLockedAndTheStarGoalMarksIt()
     {
-        StartLevel(0);
+        StartLevel();
+        Assert.True(InProgress(), Log());
         Assert.True(GameWorld.RunUntil(() => Result() != null, 1200), Log());
         Assert.False(ProgressManager.Instance().IsGoalAchieved());
-        Press(EngineHost.GetField<DynamicButton>(Result(), "m_retryButton"));
+        Press(Result(), "m_retryButton");
         Assert.Equal(0, Profile.Instance().Progress().GetCurrentLevel());
         Assert.Equal(1, Profile.Instance().Progress().GetLevelResult(0));
 
@@ -255,11 +247,11 @@ public class PlayLevelTests
         Assert.True(GameWorld.RunUntil(() => Result() != null, 1200), Log());
         Assert.True(ProgressManager.Instance().GetProfit() >= 65 && ProgressManager.Instance().IsStarGoalAchieved());
 
-        Press(EngineHost.GetField<DynamicButton>(Result(), "m_continueButton"));
+        Press(Result(), "m_continueButton");
         Assert.Equal(1, Profile.Instance().Progress().GetCurrentLevel());
         Assert.Equal(4, Profile.Instance().Progress().GetLevelResult(0));
         Assert.Equal(ProgressManager.Instance().GetProfit(), Profile.Instance().Players().GetMoney());
-        AssertClean();
+        Clean();
     }
 
     [Fact]
@@ -269,6 +261,7 @@ public class PlayLevelTests
         for (int location = 0; location < envs.Length; location++)
         {
             StartLevel(1, location);
+            Assert.True(InProgress(), Log());
             for (int level = 1; level <= 15; level++)
             {
                 LevelSettings settings = Resources.Load("Levels/" + envs[location] + "/Level_" + level.ToString("00")) as LevelSettings;
@@ -281,7 +274,7 @@ public class PlayLevelTests
             }
             // Level 2 runs its course untouched.
             Assert.True(GameWorld.RunUntil(() => Result() != null, 1500), Log());
-            AssertClean();
+            Clean();
         }
     }
 }

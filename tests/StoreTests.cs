@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
+using static GameWorld;
 
 namespace Tests;
 
@@ -31,26 +32,21 @@ public class StoreTests
     private static SystemMessageManager Messages => SystemMessageManager.Instance();
     private static string MessageText => Messages.IsActive() ? Field<Label>(Messages, "m_textLabel").GetText() : null;
 
-    private static T Panel<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-    private static T Field<T>(object owner, string field) => EngineHost.GetField<T>(owner, field);
-
     // A player saved with this money, ladles, progress and statistics, then the game started on
     // that save; online, the promotion server is the local stand-in.
     private static string Start(int money = 0, int scoops = 0, int progress = 0, int played = 0, bool online = false)
     {
-        string save = GameWorld.Fresh();
-        Open();
-        Players.SetCurrentPlayer(0);
-        Profile.Instance().CreatePlayer("Ann", 0, false);
-        Players.SetMoney(money);
-        Players.SetScoops(scoops);
-        for (int i = 0; i < progress; i++)
+        string save = SaveWithPlayer(() =>
         {
-            Profile.Instance().Progress().UnlockNextLevel();
-        }
-        Stats[Key.st_levels_played] = played;
-        Profile.Instance().ProfStatistics().Save();
-        Profile.Instance().Save();
+            Players.SetMoney(money);
+            Players.SetScoops(scoops);
+            for (int i = 0; i < progress; i++)
+            {
+                Profile.Instance().Progress().UnlockNextLevel();
+            }
+            Stats[Key.st_levels_played] = played;
+            Profile.Instance().ProfStatistics().Save();
+        });
         GameWorld.Fresh(save);
         EngineHost.InternetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Open();
@@ -62,16 +58,6 @@ public class StoreTests
         EngineHost.LoadScene("Frontend");
         Assert.True(GameWorld.RunUntil(() => FrontendManager.TryInstance() != null && FrontendManager.Instance().IsActive() || SystemMessageManager.TryInstance()?.IsActive() == true, 60));
     }
-
-    private static void Press(SimpleButton button)
-    {
-        Rect rect = new Rect(100, 100, 200, 100);
-        button.SetRect(rect);
-        GameWorld.Tap(rect);
-        button.SetRect(new Rect());
-    }
-
-    private static void Press(object owner, string field) => Press(Field<SimpleButton>(owner, field));
 
     // Closes the message with OK; the frontend takes input again shortly after.
     private static void Ok(string message, string n = "")
@@ -100,8 +86,6 @@ public class StoreTests
         }
         return condition();
     }
-
-    private static void Clean() => Assert.Empty(EngineHost.Exceptions);
 
     // The upgrade panel's page: 0 location upgrades, 1 kitchen upgrades.
     private static void Page(int page) => Press(Field<SimpleButton[]>(Field<RadioButton>(Upgrades, "m_switchButton"), "m_buttons")[page]);
@@ -367,7 +351,8 @@ public class StoreTests
         Assert.Equal(Menu.None, Current);
         Assert.Contains(server.Requests, r => r.StartsWith("GET http://promo.test/img/promo.png"));
         Assert.Contains(server.Requests, r => r.StartsWith("POST http://"));
-        Clean();
+        // The malformed reply logged its parse error, as the game does.
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     // The promotion server's stand-in: a listener on 127.0.0.1 that HttpClient reaches through

@@ -1,6 +1,7 @@
 // Stands in for Unity's engine type UnityEngine.AndroidJavaObject. The only Java here is the
-// device's UnityPlayer and its currentActivity, whose edit box (ShowEditBox, HideEditBox,
-// SetText) is EngineHost's; anything else throws, as a missing Java class, field or method does.
+// device's UnityPlayer and its currentActivity, whose edit box (ShowEditBox, HideEditBox) is
+// EngineHost's and takes SetText; anything else throws, as a missing Java class, field or method
+// does.
 using System;
 
 namespace UnityEngine
@@ -26,11 +27,7 @@ namespace UnityEngine
             {
                 EngineHost.EditBoxShown = false;
             }
-            else if (m_className == Activity && methodName == "SetText")
-            {
-                EngineHost.EditBoxText = (string)args[0];
-            }
-            else
+            else if (m_className != Activity || methodName != "SetText")
             {
                 throw NoSuch("method", methodName);
             }

@@ -18,7 +18,7 @@ namespace UnityEngine
                 AnimationState state;
                 if (!m_states.TryGetValue(name, out state))
                 {
-                    state = m_states[name] = new AnimationState(name);
+                    state = m_states[name] = new AnimationState();
                 }
                 return state;
             }

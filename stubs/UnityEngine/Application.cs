@@ -1,5 +1,6 @@
-// Stands in for Unity's engine type UnityEngine.Application: paths, reachability and language come
-// from EngineHost; OpenURL opens nothing; levels are the scenes the host registered.
+// Stands in for Unity's engine type UnityEngine.Application: paths and reachability come from
+// EngineHost, the device's language is English; OpenURL opens nothing; levels are the scenes the
+// host registered.
 using System;
 
 namespace UnityEngine
@@ -11,8 +12,7 @@ namespace UnityEngine
         public static string dataPath { get { return EngineHost.DataPath; } }
         public static string temporaryCachePath { get { return EngineHost.TemporaryCachePath; } }
         public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
-        public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
-        public static string loadedLevelName { get { return EngineHost.LoadedScene; } }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         public static void OpenURL(string url)
         {

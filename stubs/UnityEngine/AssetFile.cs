@@ -3,7 +3,6 @@
 // as such; a MonoBehaviour type is added to an inactive prefab object and the component returned.
 // A field of a UnityEngine.Object type takes the Resources path of the asset to load for it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -111,19 +110,7 @@ namespace UnityEngine
                 {
                     items.Add(Convert(item, et));
                 }
-                IList list = t.IsArray ? (IList)Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < items.Count; i++)
-                {
-                    if (t.IsArray)
-                    {
-                        list[i] = items[i];
-                    }
-                    else
-                    {
-                        list.Add(items[i]);
-                    }
-                }
-                return list;
+                return Serializer.NewList(t, items);
             }
             // A struct (Vector2, Rect, Color...) or a [Serializable] class, field by field.
             object value = t.IsValueType ? Activator.CreateInstance(t) : Serializer.New(t);

@@ -1,9 +1,8 @@
-// Stands in for Unity's engine type UnityEngine.AsyncOperation: done at once.
+// Stands in for Unity's engine type UnityEngine.AsyncOperation: what Resources.UnloadUnusedAssets
+// returns; the game does not look at it.
 namespace UnityEngine
 {
     public class AsyncOperation
     {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
     }
 }

@@ -8,16 +8,10 @@ namespace UnityEngine
         private AudioClip m_clip;
         [SerializeField]
         private float m_volume = 1f;
-        [SerializeField]
-        private bool m_loop;
-        [SerializeField]
-        private bool m_mute;
         private bool m_playing;
 
         public AudioClip clip { get { return m_clip; } set { m_clip = value; } }
         public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
-        public bool loop { get { return m_loop; } set { m_loop = value; } }
-        public bool mute { get { return m_mute; } set { m_mute = value; } }
         public bool isPlaying { get { return m_playing; } }
 
         public void Play()

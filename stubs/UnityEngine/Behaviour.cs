@@ -3,6 +3,5 @@ namespace UnityEngine
 {
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
     }
 }

@@ -46,10 +46,6 @@ namespace UnityEngine
                 {
                     Component n = (Component)map[c];
                     CopyFields(c, n, map, 0);
-                    if (c is Behaviour)
-                    {
-                        ((Behaviour)n).enabled = ((Behaviour)c).enabled;
-                    }
                     Serializer.Fill(n);
                 }
             }
@@ -96,28 +92,20 @@ namespace UnityEngine
             }
             if (et != null)
             {
-                IList from = (IList)v;
-                IList to = type.IsArray ? (IList)Array.CreateInstance(et, from.Count) : (IList)Activator.CreateInstance(type);
-                for (int i = 0; i < from.Count; i++)
+                List<object> items = new List<object>();
+                foreach (object from in (IList)v)
                 {
                     object item;
-                    Copy(from[i], et, map, depth, out item);
-                    if (type.IsArray)
-                    {
-                        to[i] = item;
-                    }
-                    else
-                    {
-                        to.Add(item);
-                    }
+                    Copy(from, et, map, depth, out item);
+                    items.Add(item);
                 }
-                result = to;
+                result = Serializer.NewList(type, items);
                 return true;
             }
             if (Serializer.IsSerializableClass(v.GetType()))
             {
                 result = null;
-                if (depth < 7)
+                if (depth < Serializer.MaxDepth)
                 {
                     result = Serializer.New(v.GetType());
                     CopyFields(v, result, map, depth + 1);

@@ -26,20 +26,5 @@ namespace UnityEngine
                 base.SetName(value);
             }
         }
-
-        public T GetComponent<T>() where T : Component
-        {
-            return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(System.Type type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            m_gameObject.SendMessage(methodName, value);
-        }
     }
 }

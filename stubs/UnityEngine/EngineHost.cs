@@ -19,7 +19,6 @@ namespace UnityEngine
         public static string PersistentDataPath;
         public static string TemporaryCachePath;
         public static NetworkReachability InternetReachability = NetworkReachability.NotReachable;
-        public static SystemLanguage SystemLanguage = SystemLanguage.English;
         public static List<string> OpenedUrls = new List<string>();
         // Exceptions thrown by scripts' messages and coroutines; logged and passed over, as Unity does.
         public static List<Exception> Exceptions = new List<Exception>();
@@ -28,7 +27,6 @@ namespace UnityEngine
         public static int FrameCount { get { return Time.frameCount; } }
         public static bool QuitRequested { get; internal set; }
         public static bool EditBoxShown { get; internal set; }
-        public static string EditBoxText { get; internal set; } = string.Empty;
 
         public static void Reset()
         {
@@ -54,11 +52,9 @@ namespace UnityEngine
             Screen.Reset();
             QuitRequested = false;
             InternetReachability = NetworkReachability.NotReachable;
-            SystemLanguage = SystemLanguage.English;
             OpenedUrls.Clear();
             Exceptions.Clear();
             EditBoxShown = false;
-            EditBoxText = string.Empty;
             LoadedScene = null;
         }
 
@@ -104,7 +100,7 @@ namespace UnityEngine
             List<MonoBehaviour> scripts = Scripts(false);
             foreach (MonoBehaviour mb in scripts)
             {
-                if (!mb.m_started && Live(mb))
+                if (!mb.m_started && !mb.m_destroyed)
                 {
                     mb.m_started = true;
                     Messages.Send(mb, "Start");
@@ -112,7 +108,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in scripts)
             {
-                if (Live(mb))
+                if (!mb.m_destroyed)
                 {
                     Messages.Send(mb, "Update");
                 }
@@ -146,7 +142,7 @@ namespace UnityEngine
             Event.current = new Event(type, key);
             foreach (MonoBehaviour mb in scripts)
             {
-                if (Live(mb) && Messages.Has(mb, "OnGUI"))
+                if (!mb.m_destroyed && Messages.Has(mb, "OnGUI"))
                 {
                     GUI.BeginScript();
                     Messages.Send(mb, "OnGUI");
@@ -169,11 +165,6 @@ namespace UnityEngine
             return list;
         }
 
-        private static bool Live(MonoBehaviour mb)
-        {
-            return !mb.m_destroyed && mb.enabled;
-        }
-
         public static void SendApplicationPause(bool paused)
         {
             foreach (MonoBehaviour mb in Scripts(false))
@@ -190,15 +181,9 @@ namespace UnityEngine
             }
         }
 
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.SetSize(width, height);
-        }
-
         // The user typing in the device's edit box; the Java side reports it to "AndroidListener".
         public static void Type(string text)
         {
-            EditBoxText = text;
             GameObject listener = GameObject.Find("AndroidListener");
             if (listener == null)
             {
@@ -306,10 +291,7 @@ namespace UnityEngine
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null && mb.m_awoken && !mb.m_destroyed)
                 {
-                    if (mb.enabled)
-                    {
-                        Messages.Send(mb, "OnDisable");
-                    }
+                    Messages.Send(mb, "OnDisable");
                     Messages.Send(mb, "OnDestroy");
                     Coroutine.StopAll(mb);
                 }

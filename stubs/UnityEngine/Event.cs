@@ -3,10 +3,6 @@ namespace UnityEngine
 {
     public sealed class Event
     {
-        public Event()
-        {
-        }
-
         internal Event(EventType type, KeyCode keyCode)
         {
             this.type = type;
@@ -15,7 +11,7 @@ namespace UnityEngine
 
         public static Event current { get; internal set; } = new Event(EventType.Layout, KeyCode.None);
 
-        public EventType type { get; set; }
-        public KeyCode keyCode { get; set; }
+        public EventType type { get; private set; }
+        public KeyCode keyCode { get; private set; }
     }
 }

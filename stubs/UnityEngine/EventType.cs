@@ -3,14 +3,8 @@ namespace UnityEngine
 {
     public enum EventType
     {
-        MouseDown = 0,
-        MouseUp = 1,
-        MouseMove = 2,
-        MouseDrag = 3,
         KeyDown = 4,
-        KeyUp = 5,
         Repaint = 7,
-        Layout = 8,
-        Used = 12
+        Layout = 8
     }
 }

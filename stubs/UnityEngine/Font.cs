@@ -16,7 +16,7 @@ namespace UnityEngine
         }
 
         // The size of the font's glyphs in points; 0 when not set (GUIStyle then uses its default).
-        public int fontSize { get; internal set; }
+        internal int fontSize { get; private set; }
 
         public bool HasCharacter(char c)
         {
@@ -45,7 +45,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            int tables = U16(d, 4);
+            int tables = Images.Be16(d, 4);
             for (int t = 0; t < tables && 12 + 16 * t + 16 <= d.Length; t++)
             {
                 int rec = 12 + 16 * t;
@@ -53,26 +53,26 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                int cmap = (int)U32(d, rec + 8);
-                for (int s = 0; s < U16(d, cmap + 2); s++)
+                int cmap = (int)Images.Be32(d, rec + 8);
+                for (int s = 0; s < Images.Be16(d, cmap + 2); s++)
                 {
-                    int platform = U16(d, cmap + 4 + 8 * s);
-                    int sub = cmap + (int)U32(d, cmap + 8 + 8 * s);
+                    int platform = Images.Be16(d, cmap + 4 + 8 * s);
+                    int sub = cmap + (int)Images.Be32(d, cmap + 8 + 8 * s);
                     if (platform == 1)
                     {
                         continue;
                     }
-                    if (U16(d, sub) == 4)
+                    if (Images.Be16(d, sub) == 4)
                     {
                         return Format4(d, sub);
                     }
-                    if (U16(d, sub) == 12)
+                    if (Images.Be16(d, sub) == 12)
                     {
                         HashSet<char> chars = new HashSet<char>();
-                        for (uint g = 0; g < U32(d, sub + 12); g++)
+                        for (uint g = 0; g < Images.Be32(d, sub + 12); g++)
                         {
                             int grp = sub + 16 + 12 * (int)g;
-                            for (uint c = U32(d, grp); c <= U32(d, grp + 4) && c <= 0xFFFF; c++)
+                            for (uint c = Images.Be32(d, grp); c <= Images.Be32(d, grp + 4) && c <= 0xFFFF; c++)
                             {
                                 chars.Add((char)c);
                             }
@@ -87,17 +87,17 @@ namespace UnityEngine
         private static HashSet<char> Format4(byte[] d, int sub)
         {
             HashSet<char> chars = new HashSet<char>();
-            int segX2 = U16(d, sub + 6);
+            int segX2 = Images.Be16(d, sub + 6);
             for (int i = 0; i < segX2; i += 2)
             {
-                int end = U16(d, sub + 14 + i);
-                int start = U16(d, sub + 16 + segX2 + i);
-                int delta = U16(d, sub + 16 + 2 * segX2 + i);
+                int end = Images.Be16(d, sub + 14 + i);
+                int start = Images.Be16(d, sub + 16 + segX2 + i);
+                int delta = Images.Be16(d, sub + 16 + 2 * segX2 + i);
                 int rangePos = sub + 16 + 3 * segX2 + i;
-                int range = U16(d, rangePos);
+                int range = Images.Be16(d, rangePos);
                 for (int c = start; c <= end && c != 0xFFFF; c++)
                 {
-                    int glyph = range == 0 ? (c + delta) & 0xFFFF : U16(d, rangePos + range + 2 * (c - start));
+                    int glyph = range == 0 ? (c + delta) & 0xFFFF : Images.Be16(d, rangePos + range + 2 * (c - start));
                     if (glyph != 0)
                     {
                         chars.Add((char)c);
@@ -105,16 +105,6 @@ namespace UnityEngine
                 }
             }
             return chars;
-        }
-
-        private static int U16(byte[] d, int i)
-        {
-            return d[i] << 8 | d[i + 1];
-        }
-
-        private static uint U32(byte[] d, int i)
-        {
-            return (uint)(d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         private static GUISkin s_skin;
         private static int s_groups;
-        private static string s_focusedControl;
 
         public static int depth { get; set; }
         public static Color color { get; set; } = Color.white;
@@ -22,10 +21,6 @@ namespace UnityEngine
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
-        {
-        }
-
-        public static void Label(Rect position, GUIContent content, GUIStyle style)
         {
         }
 
@@ -61,12 +56,6 @@ namespace UnityEngine
 
         public static void FocusControl(string name)
         {
-            s_focusedControl = name;
-        }
-
-        public static string GetNameOfFocusedControl()
-        {
-            return s_focusedControl ?? string.Empty;
         }
 
         internal static void BeginScript()
@@ -81,7 +70,6 @@ namespace UnityEngine
         {
             BeginScript();
             s_skin = null;
-            s_focusedControl = null;
         }
     }
 }

@@ -13,11 +13,6 @@ namespace UnityEngine
         {
         }
 
-        public GUIContent(string text)
-        {
-            m_Text = text;
-        }
-
         public string text
         {
             get { return m_Text; }

@@ -12,32 +12,17 @@ namespace UnityEngine
         [SerializeField]
         private Font m_Font;
         [SerializeField]
-        private int m_FontSize;
-        [SerializeField]
         private TextAnchor m_Alignment;
         [SerializeField]
         private GUIStyleState m_Normal = new GUIStyleState();
 
-        public GUIStyle()
-        {
-        }
-
-        public GUIStyle(GUIStyle other)
-        {
-            m_Font = other.m_Font;
-            m_FontSize = other.m_FontSize;
-            m_Alignment = other.m_Alignment;
-            m_Normal.textColor = other.m_Normal.textColor;
-        }
-
         public Font font { get { return m_Font; } set { m_Font = value; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
         public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
         public GUIStyleState normal { get { return m_Normal; } }
 
         public Vector2 CalcSize(GUIContent content)
         {
-            int size = m_FontSize > 0 ? m_FontSize : m_Font != null && m_Font.fontSize > 0 ? m_Font.fontSize : DefaultFontSize;
+            int size = m_Font != null && m_Font.fontSize > 0 ? m_Font.fontSize : DefaultFontSize;
             int length = content.text != null ? content.text.Length : 0;
             return new Vector2(0.5f * size * length, 1.2f * size);
         }

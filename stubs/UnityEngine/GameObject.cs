@@ -10,7 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_dontDestroyOnLoad;
         internal bool m_prefab;
-        private Transform m_transform;
 
         public GameObject() : this("New Game Object")
         {
@@ -24,34 +23,28 @@ namespace UnityEngine
         {
             this.name = name;
             m_prefab = prefab;
-            m_transform = (Transform)Attach(typeof(Transform));
+            transform = (Transform)Attach(typeof(Transform));
             if (!prefab)
             {
                 EngineHost.AddObject(this);
             }
         }
 
-        public Transform transform { get { return m_transform; } }
+        internal Transform transform { get; private set; }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
 
         public static GameObject Find(string name)
         {
             return EngineHost.FindObject(name);
         }
 
+        // The serializer fills the new component's fields, then Awake runs at once (not on prefabs).
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
-        }
-
-        // The serializer fills the new component's fields, then Awake runs at once (not on prefabs).
-        public Component AddComponent(Type componentType)
-        {
-            Component c = Attach(componentType);
+            Component c = Attach(typeof(T));
             Serializer.Fill(c);
             EngineHost.Awaken(c);
-            return c;
+            return (T)c;
         }
 
         internal Component Attach(Type componentType)
@@ -68,7 +61,7 @@ namespace UnityEngine
             return (T)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in m_components)
             {

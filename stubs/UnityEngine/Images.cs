@@ -106,12 +106,12 @@ namespace UnityEngine
             return crc ^ 0xFFFFFFFF;
         }
 
-        private static uint Be32(byte[] d, int i)
+        internal static uint Be32(byte[] d, int i)
         {
             return (uint)(d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]);
         }
 
-        private static int Be16(byte[] d, int i)
+        internal static int Be16(byte[] d, int i)
         {
             return d[i] << 8 | d[i + 1];
         }

@@ -64,7 +64,7 @@ namespace UnityEngine
         {
             EndFrame();
             s_mouseWasDown = false;
-            s_mousePosition = Vector3.zero;
+            s_mousePosition = new Vector3();
         }
     }
 }

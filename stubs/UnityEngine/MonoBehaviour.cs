@@ -13,10 +13,5 @@ namespace UnityEngine
         {
             return Coroutine.Start(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Coroutine.StopAll(this);
-        }
     }
 }

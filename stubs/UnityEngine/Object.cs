@@ -1,7 +1,5 @@
 // Stands in for Unity's engine type UnityEngine.Object: names, destruction (a destroyed object
 // compares equal to null, as in Unity), DontDestroyOnLoad and Instantiate.
-using System;
-
 namespace UnityEngine
 {
     public class Object
@@ -33,14 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj != null)
-            {
-                EngineHost.DestroyNow(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -55,11 +45,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original);
         }
 
-        public static Object FindObjectOfType(Type type)
-        {
-            return EngineHost.FindObjectOfType(type);
-        }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)EngineHost.FindObjectOfType(typeof(T));
@@ -70,11 +55,6 @@ namespace UnityEngine
             Object copy = (Object)MemberwiseClone();
             copy.m_destroyed = false;
             return copy;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
         }
 
         public static bool operator ==(Object a, Object b)
@@ -91,11 +71,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b)
         {
             return !(a == b);
-        }
-
-        public static implicit operator bool(Object exists)
-        {
-            return exists != null;
         }
 
         public override bool Equals(object other)

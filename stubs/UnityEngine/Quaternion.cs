@@ -1,21 +1,8 @@
-// Stands in for Unity's engine type UnityEngine.Quaternion.
+// Stands in for Unity's engine type UnityEngine.Quaternion: the game reads only y.
 namespace UnityEngine
 {
     public struct Quaternion
     {
-        public float x;
         public float y;
-        public float z;
-        public float w;
-
-        public Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
     }
 }

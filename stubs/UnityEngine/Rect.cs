@@ -19,8 +19,6 @@ namespace UnityEngine
         // Moving the min edge keeps the max edge where it is, as Unity does.
         public float xMin { get { return x; } set { float xMax = x + width; x = value; width = xMax - x; } }
         public float yMin { get { return y; } set { float yMax = y + height; y = value; height = yMax - y; } }
-        public float xMax { get { return x + width; } set { width = value - x; } }
-        public float yMax { get { return y + height; } set { height = value - y; } }
 
         public bool Contains(Vector2 point)
         {
@@ -29,12 +27,7 @@ namespace UnityEngine
 
         public void Set(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
+            this = new Rect(x, y, width, height);
         }
-
-        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's engine type UnityEngine.RequireComponent (recorded, not enforced).
+// Stands in for Unity's engine type UnityEngine.RequireComponent (not enforced).
 using System;
 
 namespace UnityEngine
@@ -6,11 +6,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0;
-
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stands in for Unity's engine type UnityEngine.Resources: loads Assets/Resources/<path>.<ext>
 // under EngineHost.DataPath, cached per path: an asset data file (.asset), an image (Texture2D of
 // its size), a text file (TextAsset), a sound (silent AudioClip) or a font file (Font).
-using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -31,12 +30,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object obj = Load(path);
-            return systemTypeInstance.IsInstanceOfType(obj) ? obj : null;
         }
 
         public static void UnloadAsset(Object assetToUnload)

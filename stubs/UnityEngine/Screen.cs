@@ -1,18 +1,17 @@
-// Stands in for Unity's engine type UnityEngine.Screen: 1920x1080 at 160 dpi unless the host says
-// otherwise; SetResolution changes the size the game sees.
+// Stands in for Unity's engine type UnityEngine.Screen: 1920x1080 at 160 dpi; SetResolution
+// changes the size the game sees.
 namespace UnityEngine
 {
     public static class Screen
     {
         private static int s_width = 1920;
         private static int s_height = 1080;
-        private static Resolution s_desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 
         public static int width { get { return s_width; } }
         public static int height { get { return s_height; } }
         public static float dpi { get { return 160f; } }
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution { get { return s_desktop; } }
+        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -21,17 +20,9 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
 
-        internal static void SetSize(int width, int height)
-        {
-            s_width = width;
-            s_height = height;
-            s_desktop = new Resolution { width = width, height = height, refreshRate = 60 };
-        }
-
         internal static void Reset()
         {
-            SetSize(1920, 1080);
-            fullScreen = true;
+            SetResolution(1920, 1080, true);
         }
     }
 }

@@ -11,14 +11,9 @@ namespace UnityEngine
             Serializer.Fill(this);
         }
 
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
-
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
+            return (T)Activator.CreateInstance(typeof(T), true);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class Serializer
     {
-        private const int MaxDepth = 7;
+        public const int MaxDepth = 7;
         private static readonly Dictionary<Type, List<FieldInfo>> s_fields = new Dictionary<Type, List<FieldInfo>>();
 
         public static List<FieldInfo> Fields(Type type)
@@ -59,6 +59,24 @@ namespace UnityEngine
             return t.IsArray ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
         }
 
+        // An array or List of type t holding the items.
+        public static IList NewList(Type t, List<object> items)
+        {
+            IList list = t.IsArray ? Array.CreateInstance(t.GetElementType(), items.Count) : (IList)Activator.CreateInstance(t);
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (t.IsArray)
+                {
+                    list[i] = items[i];
+                }
+                else
+                {
+                    list.Add(items[i]);
+                }
+            }
+            return list;
+        }
+
         public static object New(Type t)
         {
             return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
@@ -83,13 +101,9 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 if (v == null)
                 {
-                    if (ft.IsArray && ft.GetArrayRank() == 1)
+                    if ((ft.IsArray && ft.GetArrayRank() == 1) || IsList(ft))
                     {
-                        v = Array.CreateInstance(ft.GetElementType(), 0);
-                    }
-                    else if (IsList(ft))
-                    {
-                        v = Activator.CreateInstance(ft);
+                        v = NewList(ft, new List<object>());
                     }
                     else if (IsSerializableClass(ft) && depth < MaxDepth)
                     {

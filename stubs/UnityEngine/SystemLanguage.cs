@@ -8,7 +8,6 @@ namespace UnityEngine
         German = 15,
         Italian = 21,
         Russian = 30,
-        Spanish = 34,
-        Unknown = 42
+        Spanish = 34
     }
 }

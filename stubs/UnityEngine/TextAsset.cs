@@ -18,16 +18,9 @@ namespace UnityEngine
             m_bytes = bytes;
         }
 
-        public byte[] bytes { get { return m_bytes; } }
-
         public string text
         {
             get { return new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true).ReadToEnd(); }
-        }
-
-        public override string ToString()
-        {
-            return text;
         }
     }
 }

@@ -4,18 +4,15 @@ namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
-        {
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        public Texture2D(int width, int height)
         {
             m_width = width;
             m_height = height;
-            this.format = format;
         }
 
-        public TextureFormat format { get; private set; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
+        {
+        }
 
         public bool LoadImage(byte[] data)
         {

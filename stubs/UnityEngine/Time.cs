@@ -8,7 +8,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         public static float timeScale
         {

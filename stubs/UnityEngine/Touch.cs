@@ -15,6 +15,5 @@ namespace UnityEngine
 
         public Vector2 position { get { return m_position; } }
         public TouchPhase phase { get { return m_phase; } }
-        public int fingerId { get { return 0; } }
     }
 }

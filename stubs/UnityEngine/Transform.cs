@@ -4,7 +4,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         public Vector3 localPosition { get; set; }
-        public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion rotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
+        public Quaternion rotation { get; set; }
     }
 }
