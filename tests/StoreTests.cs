@@ -313,8 +313,7 @@ public class StoreTests
         // A malformed reply changes nothing.
         using PromoServer server = new PromoServer("no reply here");
         Start(money: 10, progress: 14, online: true);
-        Assert.True(Wait(() => server.Count > 0));
-        GameWorld.Frames(30);
+        Assert.True(Wait(() => GameWorld.Output.ToString().Contains("Can't fetch respond")));
         Assert.Equal(10, Players.GetMoney());
         Assert.Equal(0, Stats[Key.st_levels_free]);
         Assert.False(Messages.IsActive());
