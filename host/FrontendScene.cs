@@ -65,7 +65,7 @@ public static class FrontendScene
     {
         PlayMenu menu = new GameObject("PlayScreen").AddComponent<PlayMenu>();
         // One table per location (5), indexed by the current location.
-        EngineHost.SetField(menu, "m_table", Placeholders.Entries<PlayTable>(5));
+        EngineHost.SetField(menu, "m_table", EngineHost.Entries<PlayTable>(5));
         return menu;
     }
 
@@ -85,7 +85,7 @@ public static class FrontendScene
         // One page per help picture in StreamingAssets/HelpScreens (help_screen_0..2), one
         // picture a page (no second picture rect).
         EngineHost.SetField(menu, "m_tipsCount", 3);
-        EngineHost.SetField(menu, "m_positions", Placeholders.Entries<HelpScreenItem.HelpItemPositions>(3));
+        EngineHost.SetField(menu, "m_positions", EngineHost.Entries<HelpScreenItem.HelpItemPositions>(3));
         return menu;
     }
 
@@ -93,7 +93,7 @@ public static class FrontendScene
     {
         BuyScreenMenu menu = new GameObject("BuyScreen").AddComponent<BuyScreenMenu>();
         // Button i buys product i: the three consumables (1000 and 5000 coins, 6 scoops).
-        EngineHost.SetField(menu, "m_buyButtons", Placeholders.Entries<DynamicButton>(3));
+        EngineHost.SetField(menu, "m_buyButtons", EngineHost.Entries<DynamicButton>(3));
         return menu;
     }
 
@@ -109,7 +109,7 @@ public static class FrontendScene
     {
         ChangePlayerMenu menu = new GameObject("ChangePlayerScreen").AddComponent<ChangePlayerMenu>();
         // Indexed by each player's avatar.
-        EngineHost.SetField(menu, "m_avatars", Placeholders.Entries<SimpleImage>(AvatarCount));
+        EngineHost.SetField(menu, "m_avatars", EngineHost.Entries<SimpleImage>(AvatarCount));
         return menu;
     }
 
@@ -139,7 +139,7 @@ public static class FrontendScene
     {
         ChooseLanguagePanel menu = new GameObject("ChangeLanguage").AddComponent<ChooseLanguagePanel>();
         // One button per language: en, fr, it, es, de, ru.
-        EngineHost.SetField(menu, "m_langButtons", Placeholders.Entries<DynamicButton>(6));
+        EngineHost.SetField(menu, "m_langButtons", EngineHost.Entries<DynamicButton>(6));
         return menu;
     }
 
@@ -149,7 +149,7 @@ public static class FrontendScene
         // Init reads the credits text; one label per line of it.
         TextAsset xml = Resources.Load("Config/Credits") as TextAsset;
         EngineHost.SetField(menu, "m_xml", xml);
-        EngineHost.SetField(menu, "m_staticTextItems", Placeholders.Entries<Label>(Regex.Matches(xml.text, "<word ").Count));
+        EngineHost.SetField(menu, "m_staticTextItems", EngineHost.Entries<Label>(Regex.Matches(xml.text, "<word ").Count));
         return menu;
     }
 
@@ -173,6 +173,6 @@ public static class FrontendScene
 
     private static void RadioButtons(RadioButton radio, int states)
     {
-        EngineHost.SetField(radio, "m_buttons", Placeholders.Entries<SimpleButton>(states));
+        EngineHost.SetField(radio, "m_buttons", EngineHost.Entries<SimpleButton>(states));
     }
 }

@@ -142,7 +142,7 @@ public class InRoundTests
     {
         TutorialItem Item(int number, TutorialMessage.Type start, TutorialMessage.Type end, bool pause, string text)
         {
-            TutorialItem item = Placeholders.Entries<TutorialItem>(1)[0];
+            TutorialItem item = EngineHost.Entries<TutorialItem>(1)[0];
             EngineHost.SetField(item, "m_number", number);
             EngineHost.SetField(item, "m_startEvent", start);
             EngineHost.SetField(item, "m_endEvent", end);

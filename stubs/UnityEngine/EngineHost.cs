@@ -193,6 +193,18 @@ namespace UnityEngine
             listener.SendMessage("OnTextChanged", text);
         }
 
+        // n entries for a serialized array, as the editor adds them: each filled by the serializer.
+        public static T[] Entries<T>(int n)
+        {
+            T[] items = new T[n];
+            for (int i = 0; i < n; i++)
+            {
+                items[i] = (T)Serializer.New(typeof(T));
+                Serializer.Fill(items[i]);
+            }
+            return items;
+        }
+
         public static void SetField(object target, string field, object value)
         {
             FindField(target.GetType(), field).SetValue(target, value);
