@@ -5,7 +5,7 @@ using UnityEngine;
 // the Cutscene component. The art isn't written, so every scene is the same blank cutscene.
 public static class CutsceneScene
 {
-    public static void Build(int n)
+    public static void Build()
     {
         GameObject go = new GameObject("Cutscene");
         go.AddComponent<AudioSource>();

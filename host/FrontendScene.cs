@@ -13,7 +13,6 @@ public static class FrontendScene
     public static void Build()
     {
         new GameObject("Starter").AddComponent<Starter>();
-        Managers();
         PlayScreen();
         MainScreen();
         AchievementScreen();
@@ -30,9 +29,8 @@ public static class FrontendScene
         GooglePlayKeyHolder();
     }
 
-    // The singletons with serialized fields that live on across scenes (DontDestroyOnLoad), in
-    // the first scene and in this one (for a start here, as tests do). A second copy stays unused:
-    // the singleton is the first one made.
+    // The singletons with serialized fields that live on across scenes (DontDestroyOnLoad), made
+    // in the first scene.
     public static void Managers()
     {
         FrontendManager();

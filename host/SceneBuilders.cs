@@ -18,8 +18,7 @@ public static class SceneBuilders
         Register("MainGame", MainGameScene.Build);
         for (int n = 0; n <= 5; n++)
         {
-            int cutscene = n;
-            Register("cs_0" + n, () => CutsceneScene.Build(cutscene));
+            Register("cs_0" + n, CutsceneScene.Build);
         }
     }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class LoadingScreen : SingletonGameObject<LoadingScreen>
 {
-	private const float ImitateTime = 0.5f;
+	private const float sm_imitateTime = 0.5f;
 
 	private bool m_loading;
 	private int m_updates;
@@ -28,7 +28,7 @@ public class LoadingScreen : SingletonGameObject<LoadingScreen>
 	public void ImitateLoading()
 	{
 		// Real time, since the game may be paused with a zero time scale.
-		m_imitateEnd = Time.realtimeSinceStartup + ImitateTime;
+		m_imitateEnd = Time.realtimeSinceStartup + sm_imitateTime;
 	}
 
 	void Update()

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MessageManager : SingletonGameObject<MessageManager>
 {
-	private const float ShowTime = 3.0f;
+	private const float sm_showTime = 3.0f;
 
 	// Screen fraction of the message line.
 	private static Rect sm_frame = new Rect(0.25f, 0.05f, 0.5f, 0.08f);
@@ -54,7 +54,7 @@ public class MessageManager : SingletonGameObject<MessageManager>
 	void Update()
 	{
 		// Real time, so messages still move on while the game is paused.
-		if (m_current != null && Time.realtimeSinceStartup - m_shownAt >= ShowTime)
+		if (m_current != null && Time.realtimeSinceStartup - m_shownAt >= sm_showTime)
 		{
 			m_current = null;
 		}

@@ -60,29 +60,18 @@ public class ProgressManager : Singleton<ProgressManager>
 		m_ended = false;
 		m_timeOutCardEnded = false;
 
-		GameObject plate = GameObject.Find("Plate");
-		m_plate = plate != null ? plate.GetComponent<Animation3dTo2d>() : null;
-		if (m_plate != null)
-		{
-			m_plate.Init();
-		}
+		m_plate = GameObject.Find("Plate").GetComponent<Animation3dTo2d>();
+		m_plate.Init();
 		PlayCard(true, OnStartCardEnded);
 	}
 
 	/// <summary>
-	/// Plays the plate's start or time-out card, then calls ended; with no plate, calls it at once.
+	/// Plays the plate's start or time-out card, then calls ended.
 	/// </summary>
 	private void PlayCard(bool start, Animation3dTo2d.Delegate ended)
 	{
-		if (m_plate != null)
-		{
-			m_plate.AnimationEnded = ended;
-			m_plate.Play(start);
-		}
-		else
-		{
-			ended();
-		}
+		m_plate.AnimationEnded = ended;
+		m_plate.Play(start);
 	}
 
 	private void OnStartCardEnded()
@@ -109,8 +98,7 @@ public class ProgressManager : Singleton<ProgressManager>
 
 	public void Tick()
 	{
-		if (m_plate != null)
-			m_plate.Tick();
+		m_plate.Tick();
 
 		// The game ends a frame after the card, so the money collector, which ticks first, has
 		// banked the coins still lying at the seats.
@@ -142,13 +130,11 @@ public class ProgressManager : Singleton<ProgressManager>
 
 	public void GraphicReset()
 	{
-		if (m_plate != null)
-			m_plate.Init();
+		m_plate.Init();
 	}
 
 	public void OnLanguageChange()
 	{
-		if (m_plate != null)
-			m_plate.RetranslateLines();
+		m_plate.RetranslateLines();
 	}
 }

@@ -24,18 +24,4 @@ public class Spawner : KitchenItem
 		ElementsManager.Instance().SetCarryingItem(food.activeItem);
 		SingletonGameObject<TutorialManager>.Instance().OnSpawn();
 	}
-
-	/// <summary>
-	/// While every preparer and holder its food goes to stands empty, the spawner glows to show
-	/// where to start.
-	/// </summary>
-	public override void Tick(float delta)
-	{
-		BaseObject ready = m_food.GetPrepared() != null ? m_food.GetPrepared() : m_food;
-		if (KitchenManager.Instance().TereAreEmtyPreparersWithId(m_food.GetPreparer()) &&
-			KitchenManager.Instance().TereAreEmtyHoldersWithId(ready.GetHolder()))
-		{
-			HighLight();
-		}
-	}
 }

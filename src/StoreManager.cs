@@ -422,7 +422,7 @@ public class StoreManager : Singleton<StoreManager>
         }
         else
         {
-            OnPurchaseFailed(error);
+            SingletonGameObject<SystemMessageManager>.Instance().EndWait();
         }
     }
 

@@ -7,10 +7,10 @@ using UnityEngine;
 /// </summary>
 public class UpgradesManager : SingletonGameObject<UpgradesManager>
 {
-    private const int MAX_GRADE = 3;
+    private const int sm_maxGrade = 3;
 
     // [location, item, grade - 1]: the price of reaching that grade.
-    private int[,,] m_costs = new int[5, 8, MAX_GRADE];
+    private int[,,] m_costs = new int[5, 8, sm_maxGrade];
     private string[,] m_iconNames = new string[5, 8];
     private string[] m_atlasImages = new string[5];
     private int[] m_kitchenCosts = new int[3];
@@ -53,7 +53,7 @@ public class UpgradesManager : SingletonGameObject<UpgradesManager>
 
                     // "100 200 400": the prices of grades 1, 2 and 3.
                     string[] costs = itemNode.Attributes["cost"].Value.Split(' ');
-                    for (int grade = 0; grade < MAX_GRADE; grade++)
+                    for (int grade = 0; grade < sm_maxGrade; grade++)
                     {
                         m_costs[location, item, grade] = int.Parse(costs[grade]);
                     }

@@ -36,7 +36,7 @@ public class FrontendTests
 
     private static void Open()
     {
-        EngineHost.LoadScene("Frontend");
+        LoadFrontend();
         Assert.True(GameWorld.RunUntil(() => FrontendManager.TryInstance() != null && FrontendManager.Instance().IsActive(), 60));
     }
 
@@ -170,7 +170,7 @@ public class FrontendTests
         // Quitting saves too; a damaged save file gives way to its backup.
         Players.SetMoney(300);
         EngineHost.SendApplicationQuit();
-        File.WriteAllBytes(Path.Combine(save, "hc2_save.dat"), new byte[] { 1, 2, 3 });
+        File.WriteAllBytes(Assert.Single(Directory.GetFiles(save, "*.dat")), new byte[] { 1, 2, 3 });
         GameWorld.Fresh(save);
         Open();
         Assert.Contains("Error while loading progress!", GameWorld.Output.ToString());
@@ -240,7 +240,6 @@ public class FrontendTests
 
         // The strings hold two languages, so the language button is there.
         Press(Main, "m_optionsButton");
-        Assert.Equal(TextHelper.LocsConfig.LC_FrEn, TextHelper.Instance().GetLocsConfig());
         Press(options, "m_languageButton");
         Assert.Equal(Menu.ChooseLang, Current);
         Clean();

@@ -136,6 +136,13 @@ public static class GameWorld
 
     public static T Field<T>(object owner, string field) => EngineHost.GetField<T>(owner, field);
 
+    // The frontend loaded directly, after the managers that live on from the first scene.
+    public static void LoadFrontend()
+    {
+        FrontendScene.Managers();
+        EngineHost.LoadScene("Frontend");
+    }
+
     // The component of the scene object with that name.
     public static T Panel<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
@@ -165,7 +172,7 @@ public static class GameWorld
     public static string SaveWithPlayer(Action profile = null)
     {
         string save = Fresh();
-        EngineHost.LoadScene("Frontend");
+        LoadFrontend();
         Frames(1);
         Profile.Instance().Players().SetCurrentPlayer(0);
         Profile.Instance().CreatePlayer("Ann", 1, false);

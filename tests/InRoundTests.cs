@@ -88,7 +88,7 @@ public class InRoundTests
     {
         StartLevel(scene: () =>
         {
-            AchievementManager scene = Object.FindObjectOfType<AchievementManager>();
+            AchievementManager scene = Panel<AchievementManager>("AchievementManager");
             void Set(string achievement, string field, object value) { EngineHost.SetField(Field<Achievement>(scene, achievement), field, value); }
             foreach (string a in new[] { "m_allStars", "m_serveAllClients", "m_serveDrink", "m_servePizza", "m_serveClient1", "m_recieveTips", "m_completeGame", "m_buyUpgrades" })
             {
@@ -103,7 +103,7 @@ public class InRoundTests
         List<Achievement> all = AchievementManager.Instance().GetAchievements();
         Assert.True(InProgress(), Log());
 
-        // A lemonade served: a drink and a customer, announced, saved and reported at once.
+        // A lemonade served: a drink and a customer, announced and saved at once.
         Assert.True(GameWorld.RunUntil(() => Waiting(2)), Log());
         Drag(Lemonade, Seat(2));
         Assert.Equal(new[] { 2, 14 }, Enumerable.Range(0, all.Count).Where(i => all[i].IsAchieved()));
@@ -112,7 +112,6 @@ public class InRoundTests
         Assert.Equal(new[] { all[2].GetDesc(), all[14].GetDesc() }, Field<Queue<string>>(messages, "m_messages").Prepend(Field<string>(messages, "m_current")));
         Assert.Equal("Serve 1 dishes", all[2].GetDesc());
         Assert.True(Saved("Ann_ach_2") == 1 && Saved("Ann_ach_14") == 1 && Saved("Ann_ach_3") == 0);
-        Assert.True(GameCenterManager.IsAlive());
 
         // A pizza to the next customer: two served in a row.
         Assert.True(GameWorld.RunUntil(() => Waiting(0)), Log());

@@ -27,8 +27,8 @@ public class MiniGameTests
                 Profile.Instance().Progress().Save();
             }
         }));
-        Press(Object.FindObjectOfType<MainMenu>(), "m_playButton");
-        PlayTable table = Field<PlayTable[]>(Object.FindObjectOfType<PlayMenu>(), "m_table")[MainManager.Instance().GetCurrentLocation()];
+        Press(Panel<MainMenu>("MainScreen"), "m_playButton");
+        PlayTable table = Field<PlayTable[]>(Panel<PlayMenu>("PlayScreen"), "m_table")[MainManager.Instance().GetCurrentLocation()];
         Press(selected ? table.GetActiveMinigameButton() : table.GetMinigameButton());
         Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "MainGame", 10), Log());
         Assert.True(MainManager.Instance().IsMiniGame() && GameManager.Instance().IsMiniGameLoaded());

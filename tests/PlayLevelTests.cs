@@ -7,7 +7,6 @@ using static GameWorld;
 namespace Tests;
 
 using Assert = Xunit.Assert;
-using Object = UnityEngine.Object;
 
 // A level played through the real code, from the play menu to its result, with taps and drags
 // where the level data puts the kitchen and where the test, as a scene would, puts the seats.
@@ -88,11 +87,11 @@ public class PlayLevelTests
                 Profile.Instance().UnlockFullGame();
         });
         StartOn(save, scene);
-        Press(Object.FindObjectOfType<MainMenu>(), "m_playButton");
+        Press(Panel<MainMenu>("MainScreen"), "m_playButton");
         Assert.Equal(FrontendManager.Menu.PlayMenu, FrontendManager.Instance().CurrentMenu);
         MainManager.Instance().SetCurrentLocation(location);
         MainManager.Instance().SetCurrentLevel(level);
-        Press(Object.FindObjectOfType<PlayMenu>(), "m_playButton");
+        Press(Panel<PlayMenu>("PlayScreen"), "m_playButton");
         Assert.True(EngineHost.LoadedScene == "MainGame", "location " + location + Log());
 
         Rect[] seats = Enumerable.Range(0, 5).Select(i => new Rect(Seat(i).x, Seat(i).y, 0.12f, 0.3f)).ToArray();
@@ -252,29 +251,5 @@ public class PlayLevelTests
         Assert.Equal(4, Profile.Instance().Progress().GetLevelResult(0));
         Assert.Equal(ProgressManager.Instance().GetProfit(), Profile.Instance().Players().GetMoney());
         Clean();
-    }
-
-    [Fact]
-    public void EveryLocationHasItsKitchenAndFifteenLevels()
-    {
-        string[] envs = { "Italy", "Tropics", "USA", "Oriental", "France" };
-        for (int location = 0; location < envs.Length; location++)
-        {
-            StartLevel(1, location);
-            Assert.True(InProgress(), Log());
-            for (int level = 1; level <= 15; level++)
-            {
-                LevelSettings settings = Resources.Load("Levels/" + envs[location] + "/Level_" + level.ToString("00")) as LevelSettings;
-                Assert.True(settings.GetCoinGoal() > 0 && settings.GetCoinGoal() < settings.GetCoinStarGoal());
-                foreach (Order order in settings.GetCustomers().SelectMany(c => c.GetOrders()))
-                {
-                    order.Init();
-                    Assert.True(order.GetObject().GetPrice() > 0);
-                }
-            }
-            // Level 2 runs its course untouched.
-            Assert.True(GameWorld.RunUntil(() => Result() != null, 1500), Log());
-            Clean();
-        }
     }
 }

@@ -16,7 +16,7 @@ public class StartTests
         EngineHost.LoadScene(SceneBuilders.FirstScene);
         EngineHost.Frame(GameWorld.Step);
         Clean();
-        LogoMenu logos = Object.FindObjectOfType<LogoMenu>();
+        LogoMenu logos = Panel<LogoMenu>("LogoMenu");
         Assert.Equal(2, Field<List<SimpleImage>>(logos, "m_screens").Count);
         Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend", 30));
         GameWorld.Frames(2);

@@ -1,6 +1,6 @@
 // Stands in for Unity's engine type UnityEngine.Coroutine, and runs coroutines: the first step at
 // StartCoroutine, then one step a frame. `yield return` null waits a frame, a WWW until it is
-// done, a Coroutine until it ends; a yielded IEnumerator runs nested.
+// done.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,15 +12,15 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_running = new List<Coroutine>();
 
         private readonly MonoBehaviour m_owner;
-        private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
-        private object m_wait;
+        private readonly IEnumerator m_routine;
+        private WWW m_wait;
         private int m_lastFrame;
-        internal bool m_done;
+        private bool m_done;
 
         private Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_stack.Push(routine);
+            m_routine = routine;
         }
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
@@ -56,13 +56,6 @@ namespace UnityEngine
             s_running.Clear();
         }
 
-        private bool Waiting()
-        {
-            WWW www = m_wait as WWW;
-            Coroutine inner = m_wait as Coroutine;
-            return (www != null && !www.isDone) || (inner != null && !inner.m_done);
-        }
-
         private void Step()
         {
             m_lastFrame = Time.frameCount;
@@ -70,35 +63,19 @@ namespace UnityEngine
             {
                 m_done = true;
             }
-            while (!m_done && !Waiting())
+            if (m_done || (m_wait != null && !m_wait.isDone))
             {
-                m_wait = null;
-                IEnumerator top = m_stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    EngineHost.ReportException(e);
-                    m_done = true;
-                    return;
-                }
-                if (!more)
-                {
-                    m_stack.Pop();
-                    m_done = m_stack.Count == 0;
-                    continue;
-                }
-                IEnumerator nested = top.Current as IEnumerator;
-                if (nested != null)
-                {
-                    m_stack.Push(nested);
-                    continue;
-                }
-                m_wait = top.Current;
                 return;
+            }
+            try
+            {
+                m_done = !m_routine.MoveNext();
+                m_wait = m_done ? null : m_routine.Current as WWW;
+            }
+            catch (Exception e)
+            {
+                EngineHost.ReportException(e);
+                m_done = true;
             }
         }
     }

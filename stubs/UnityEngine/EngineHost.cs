@@ -254,22 +254,12 @@ namespace UnityEngine
             {
                 mb.m_awoken = true;
                 Messages.Send(mb, "Awake");
-                Messages.Send(mb, "OnEnable");
             }
         }
 
         internal static GameObject FindObject(string name)
         {
             return s_objects.Find(go => go.name == name);
-        }
-
-        internal static Object FindObjectOfType(Type type)
-        {
-            if (type == typeof(GameObject))
-            {
-                return s_objects.Count > 0 ? s_objects[0] : null;
-            }
-            return s_components.Find(c => type.IsInstanceOfType(c));
         }
 
         internal static void RequestDestroy(Object obj)

@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public Vector2 CalcSize(GUIContent content)
         {
-            int size = m_Font != null && m_Font.fontSize > 0 ? m_Font.fontSize : DefaultFontSize;
+            int size = DefaultFontSize;
             int length = content.text != null ? content.text.Length : 0;
             return new Vector2(0.5f * size * length, 1.2f * size);
         }

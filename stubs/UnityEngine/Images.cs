@@ -1,4 +1,4 @@
-// Part of the engine stand-in: reads an image's size from PNG or JPEG bytes, and writes a blank
+// Part of the engine stand-in: reads an image's size from PNG bytes, and writes a blank
 // RGBA PNG.
 using System;
 using System.IO;
@@ -19,30 +19,13 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (data.AsSpan(0, 8).SequenceEqual(s_pngSignature))
-            {
-                width = (int)Be32(data, 16);
-                height = (int)Be32(data, 20);
-                return width > 0 && height > 0;
-            }
-            if (data[0] != 0xFF || data[1] != 0xD8)
+            if (!data.AsSpan(0, 8).SequenceEqual(s_pngSignature))
             {
                 return false;
             }
-            // JPEG: walk the segments to the start-of-frame one, which holds height then width.
-            int i = 2;
-            while (i + 9 < data.Length && data[i] == 0xFF)
-            {
-                byte marker = data[i + 1];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    height = Be16(data, i + 5);
-                    width = Be16(data, i + 7);
-                    return width > 0 && height > 0;
-                }
-                i += marker == 0xFF ? 1 : marker == 0x01 || (marker >= 0xD0 && marker <= 0xD8) ? 2 : 2 + Be16(data, i + 2);
-            }
-            return false;
+            width = (int)Be32(data, 16);
+            height = (int)Be32(data, 20);
+            return width > 0 && height > 0;
         }
 
         public static byte[] BlankPng(int width, int height)
@@ -106,14 +89,9 @@ namespace UnityEngine
             return crc ^ 0xFFFFFFFF;
         }
 
-        internal static uint Be32(byte[] d, int i)
+        private static uint Be32(byte[] d, int i)
         {
             return (uint)(d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]);
-        }
-
-        internal static int Be16(byte[] d, int i)
-        {
-            return d[i] << 8 | d[i + 1];
         }
 
         private static void PutBe32(byte[] d, int i, uint v)

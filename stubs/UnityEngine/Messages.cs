@@ -2,7 +2,6 @@
 // on its class and base classes, private or public, cached per type, and calls them as Unity
 // does, logging an exception and carrying on.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -57,11 +56,7 @@ namespace UnityEngine
             object[] args = method.GetParameters().Length == 1 ? new object[] { arg } : null;
             try
             {
-                IEnumerator routine = method.Invoke(c, args) as IEnumerator;
-                if (routine != null)
-                {
-                    ((MonoBehaviour)c).StartCoroutine(routine);
-                }
+                method.Invoke(c, args);
             }
             catch (TargetInvocationException e)
             {

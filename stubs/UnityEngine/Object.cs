@@ -45,11 +45,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original);
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)EngineHost.FindObjectOfType(typeof(T));
-        }
-
         internal Object ShallowCopy()
         {
             Object copy = (Object)MemberwiseClone();

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        private static readonly string[] s_extensions = { ".asset", ".png", ".jpg", ".jpeg", ".txt", ".xml", ".json", ".bytes", ".wav", ".ogg", ".mp3", ".ttf", ".otf", ".fontsettings" };
+        private static readonly string[] s_extensions = { ".asset", ".png", ".txt", ".xml", ".wav", ".ttf" };
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
         public static Object Load(string path)
@@ -60,19 +60,13 @@ namespace UnityEngine
                 case ".asset":
                     return AssetFile.Load(file);
                 case ".png":
-                case ".jpg":
-                case ".jpeg":
                     Texture2D texture = new Texture2D(0, 0);
                     texture.LoadImage(File.ReadAllBytes(file));
                     return texture;
                 case ".wav":
-                case ".ogg":
-                case ".mp3":
                     return new AudioClip();
                 case ".ttf":
-                case ".otf":
-                case ".fontsettings":
-                    return Font.FromFile(File.ReadAllBytes(file), ext);
+                    return new Font();
                 default:
                     return new TextAsset(File.ReadAllBytes(file));
             }

@@ -1,5 +1,5 @@
 // Stands in for Unity's engine type UnityEngine.Texture2D: it has a size but no pixels.
-// LoadImage takes the size from PNG or JPEG bytes; EncodeToPNG writes a blank PNG of that size.
+// LoadImage takes the size from PNG bytes; EncodeToPNG writes a blank PNG of that size.
 namespace UnityEngine
 {
     public class Texture2D : Texture
