@@ -14,6 +14,19 @@ public class SoundManager : Singleton<SoundManager>
 	private float m_musicVolume = 1.0f;
 	private float m_effectVolume = 1.0f;
 
+	/// <summary>
+	/// Made once the frontend is loaded: takes its main theme and effect sources, at the volumes
+	/// the profile's settings hold.
+	/// </summary>
+	protected override void Init()
+	{
+		ProfileSettings settings = SingletonGameObject<Profile>.Instance().Settings();
+		m_musicVolume = settings.GetMusicVolume();
+		m_effectVolume = settings.GetSoundVolume();
+		RegisterSound(SingletonGameObject<FrontendManager>.Instance().GetFrontendMainThemeSource(), true);
+		RegisterSound(SingletonGameObject<FrontendManager>.Instance().GetFrontendEffectSource(), false);
+	}
+
 	public void RegisterSound(AudioSource source, bool isMusic)
 	{
 		if (isMusic)

@@ -46,7 +46,7 @@ public class FrontendTests
 
     private static string MessageText => Field<Label>(SystemMessageManager.Instance(), "m_textLabel").GetText();
 
-    // A finger on the bar at the given share of its width, as the bar reads it (touch and pointer).
+    // A finger on the bar at the given share of its width.
     private static void Slide(FrontendProgressBar bar, float share)
     {
         ButtonArea area = Field<ButtonArea>(bar, "m_area");
@@ -54,7 +54,6 @@ public class FrontendTests
         area.SetAreaRect(rect);
         Vector2 at = new Vector2(rect.x + share * rect.width, Screen.height - (rect.y + rect.height / 2));
         Input.SetTouches(new Touch(at, TouchPhase.Moved));
-        Input.SetMouse(new Vector3(at.x, at.y, 0), true);
         GameWorld.Frames(2);
         area.SetAreaRect(new Rect());
     }
@@ -72,7 +71,8 @@ public class FrontendTests
         Assert.NotNull(GameObject.Find("Cutscene"));
         Assert.True(EngineHost.EditBoxShown);
 
-        // No OK for an empty name.
+        // The field offers a free name; cleared, it gets no OK.
+        Assert.Equal("Player1", Field<TextArea>(create, "m_textArea").GetText());
         GameWorld.Type("");
         Press(create, "m_okButton");
         Assert.Equal(Menu.CreatePlayer, Current);
@@ -114,6 +114,12 @@ public class FrontendTests
         Assert.Equal(Menu.ChangePlayer, Current);
         Assert.Equal(new[] { "Anna", "", "" }, Players.GetPlayerNames());
         Assert.Null(GameObject.Find("Cutscene"));
+
+        // OK on the offered name.
+        Press(slots[1]);
+        GameWorld.Frames(1);
+        Press(create, "m_okButton");
+        Assert.Equal(new[] { "Anna", "Player1", "" }, Players.GetPlayerNames());
         Clean();
     }
 
@@ -219,17 +225,13 @@ public class FrontendTests
     [Fact]
     public void OptionsSetVolumesAndMode()
     {
-        WithPlayers("Anna");
-        Open();
+        string save = SaveWithPlayer();
+        StartOn(save);
         Press(Main, "m_optionsButton");
         OptionsMenu options = Panel<OptionsMenu>("OptionsScreen");
-        BinaryStorage storage = Singleton<BinaryStorage>.Instance();
-        Slide(Field<FrontendProgressBar>(options, "m_musicBar"), 0.25f);
-        Slide(Field<FrontendProgressBar>(options, "m_soundBar"), 0.5f);
-        Assert.Equal(0.25f, SoundManager.Instance().GetMusicVolume(), 3);
-        Assert.Equal(0.5f, SoundManager.Instance().GetEffectVolume(), 3);
-        Assert.Equal(0.25f, storage.GetFloat("_music"), 3);
-        Assert.Equal(0.5f, storage.GetFloat("_sound"), 3);
+        Slide(Field<FrontendProgressBar>(options, "m_musicBar"), 0.3f);
+        Slide(Field<FrontendProgressBar>(options, "m_soundBar"), 0.65f);
+        Volumes(0.3f, 0.65f);
 
         // The mode is stored on back.
         Press(Radio(options, "m_modeButton", 1));
@@ -243,6 +245,21 @@ public class FrontendTests
         Press(options, "m_languageButton");
         Assert.Equal(Menu.ChooseLang, Current);
         Clean();
+
+        // A new start on the save plays at those volumes before Options opens.
+        EngineHost.SendApplicationQuit();
+        StartOn(save);
+        Volumes(0.3f, 0.65f);
+        Clean();
+    }
+
+    // The SoundManager and the frontend's main theme and button sounds are at these volumes.
+    private static void Volumes(float music, float sound)
+    {
+        Assert.Equal(music, SoundManager.Instance().GetMusicVolume(), 3);
+        Assert.Equal(music, FrontendManager.Instance().GetFrontendMainThemeSource().volume, 3);
+        Assert.Equal(sound, SoundManager.Instance().GetEffectVolume(), 3);
+        Assert.Equal(sound, FrontendManager.Instance().GetFrontendEffectSource().volume, 3);
     }
 
     [Fact]
@@ -313,8 +330,7 @@ public class FrontendTests
             labels.Select(l => l.GetText()));
         GameWorld.Frames(30);
         Assert.Equal(Menu.Credits, Current);
-        Input.SetMouse(new Vector3(500, 300, 0), true);
-        GameWorld.Frames(2);
+        GameWorld.Tap(new Rect(500, 300, 10, 10));
         Assert.Equal(Menu.MainMenu, Current);
         Clean();
     }

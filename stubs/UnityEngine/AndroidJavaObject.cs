@@ -1,6 +1,6 @@
 // Stands in for Unity's engine type UnityEngine.AndroidJavaObject. The only Java here is the
-// device's UnityPlayer and its currentActivity, whose edit box (ShowEditBox, HideEditBox) is
-// EngineHost's and takes SetText; anything else throws, as a missing Java class, field or method
+// device's UnityPlayer and its currentActivity, whose edit box (ShowEditBox, HideEditBox, SetText)
+// is EngineHost's; anything else throws, as a missing Java class, field or method
 // does.
 using System;
 
@@ -27,7 +27,11 @@ namespace UnityEngine
             {
                 EngineHost.EditBoxShown = false;
             }
-            else if (m_className != Activity || methodName != "SetText")
+            else if (m_className == Activity && methodName == "SetText")
+            {
+                EngineHost.SetEditBoxText((string)args[0]);
+            }
+            else
             {
                 throw NoSuch("method", methodName);
             }

@@ -28,6 +28,11 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static bool EditBoxShown { get; internal set; }
 
+        // The device's edit box: its text, and whether it has yet to report that text (a text the
+        // game sets reaches "AndroidListener" on the next frame, as the Java side's message does).
+        private static string s_editBoxText;
+        private static bool s_editBoxReport;
+
         public static void Reset()
         {
             foreach (GameObject go in s_objects)
@@ -55,6 +60,7 @@ namespace UnityEngine
             OpenedUrls.Clear();
             Exceptions.Clear();
             EditBoxShown = false;
+            s_editBoxReport = false;
             LoadedScene = null;
         }
 
@@ -96,6 +102,7 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
+            ReportEditBox();
             s_inFrame = true;
             List<MonoBehaviour> scripts = Scripts(false);
             foreach (MonoBehaviour mb in scripts)
@@ -181,16 +188,35 @@ namespace UnityEngine
             }
         }
 
-        // The user typing in the device's edit box; the Java side reports it to "AndroidListener".
+        // The user typing in the device's edit box, which then holds that text; the Java side
+        // reports it to "AndroidListener", after a text the game set before.
         public static void Type(string text)
         {
+            ReportEditBox();
+            SetEditBoxText(text);
+            ReportEditBox();
+        }
+
+        internal static void SetEditBoxText(string text)
+        {
+            s_editBoxText = text;
+            s_editBoxReport = true;
+        }
+
+        private static void ReportEditBox()
+        {
+            if (!s_editBoxReport)
+            {
+                return;
+            }
+            s_editBoxReport = false;
             GameObject listener = GameObject.Find("AndroidListener");
             if (listener == null)
             {
                 Debug.Log("SendMessage: object AndroidListener not found!");
                 return;
             }
-            listener.SendMessage("OnTextChanged", text);
+            listener.SendMessage("OnTextChanged", s_editBoxText);
         }
 
         // n entries for a serialized array, as the editor adds them: each filled by the serializer.

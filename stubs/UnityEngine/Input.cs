@@ -1,5 +1,6 @@
-// Stands in for Unity's engine type UnityEngine.Input. The host or a test feeds touches, keys and
-// the mouse for the next frame; the frame clears them at its end.
+// Stands in for Unity's engine type UnityEngine.Input. The host or a test feeds touches and keys
+// for the next frame; the frame clears them at its end. As on a phone, the first touch is the
+// mouse too: its position, and button 0 down while the finger is down, up on the frame it lifts.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,17 +35,16 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches)
         {
             s_touches = touches;
+            if (touches.Length > 0)
+            {
+                s_mousePosition = new Vector3(touches[0].position.x, touches[0].position.y, 0);
+                s_mouseDown = touches[0].phase != TouchPhase.Ended;
+            }
         }
 
         public static void PressKey(KeyCode key)
         {
             s_keys.Add(key);
-        }
-
-        public static void SetMouse(Vector3 position, bool button)
-        {
-            s_mousePosition = position;
-            s_mouseDown = button;
         }
 
         internal static KeyCode[] PressedKeys()
