@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -33,6 +34,9 @@ public static class FrontendScene
     // in the first scene.
     public static void Managers()
     {
+        // The tutorial reads a tap before the frontend and the round take it: a tap that opens a
+        // panel doesn't close that panel's hint, and a hint's rect lets the tap through at once.
+        TutorialManager();
         FrontendManager();
         AchievementManager();
     }
@@ -51,12 +55,116 @@ public static class FrontendScene
         return manager;
     }
 
-    // Registers its own AudioSource (`audio`) with the SoundManager in Init.
+    // Registers its own AudioSource (`audio`) with the SoundManager in Init. Each achievement
+    // counts what its name says, towards its goal; its text names that ("{0}" is the goal).
     public static AchievementManager AchievementManager()
     {
         GameObject go = new GameObject("AchievementManager");
         Placeholders.Audio(go);
-        return go.AddComponent<AchievementManager>();
+        AchievementManager manager = go.AddComponent<AchievementManager>();
+        Achievement(manager, "m_allStars", 15, "ach_all_stars");
+        Achievement(manager, "m_serveAllClients", 5, "ach_all_clients", "m_levels", true);
+        Achievement(manager, "m_serveDrink", 50, "ach_serve_drinks", "m_food", Statistics.Key.st_served_drinks);
+        Achievement(manager, "m_servePizza", 50, "ach_serve_pizza", "m_food", Statistics.Key.st_served_pizza);
+        Achievement(manager, "m_serveCoffee", 50, "ach_serve_coffee", "m_food", Statistics.Key.st_served_coffee);
+        Achievement(manager, "m_servePancakes", 50, "ach_serve_pancakes", "m_food", Statistics.Key.st_served_pancakes);
+        Achievement(manager, "m_serveCocktails", 50, "ach_serve_cocktails", "m_food", Statistics.Key.st_served_cocktails);
+        Achievement(manager, "m_serveMeals", 50, "ach_serve_meals", "m_food", Statistics.Key.st_served_big_plate);
+        Achievement(manager, "m_recieveCoins1", 1000, "ach_earn_money", "m_money", Statistics.Key.st_money_earned);
+        Achievement(manager, "m_recieveCoins2", 5000, "ach_earn_money", "m_money", Statistics.Key.st_money_earned);
+        Achievement(manager, "m_recieveCoins3", 20000, "ach_earn_money", "m_money", Statistics.Key.st_money_earned);
+        Achievement(manager, "m_recieveTips", 500, "ach_earn_tips", "m_money", Statistics.Key.st_money_tips);
+        Achievement(manager, "m_earnMoneyPerLevel", 150, "ach_earn_level", "m_money", Statistics.Key.st_max_earned_per_level);
+        Achievement(manager, "m_serveClient1", 50, "ach_serve_client");
+        Achievement(manager, "m_serveClient2", 250, "ach_serve_client");
+        Achievement(manager, "m_serveClient3", 1000, "ach_serve_client");
+        Achievement(manager, "m_serveClientChain", 10, "ach_client_chain");
+        Achievement(manager, "m_completeGame", CLevel.ENDGAME, "ach_complete_game");
+        Achievement(manager, "m_completeGameWithStars", CLevel.ENDGAME, "ach_complete_game_star");
+        Achievement(manager, "m_buyUpgrades", 10, "ach_buy_upgrades");
+        return manager;
+    }
+
+    private static void Achievement(AchievementManager manager, string name, int goal, string text, string field = null, object value = null)
+    {
+        Achievement achievement = EngineHost.GetField<Achievement>(manager, name);
+        EngineHost.SetField(achievement, "m_goal", goal);
+        EngineHost.SetField(achievement, "m_descKey", text);
+        if (field != null)
+        {
+            EngineHost.SetField(achievement, field, value);
+        }
+    }
+
+    // Tutorial rects, in screen fractions (x, y from the top): the whole screen, the HUD's top bar,
+    // the customers' row above the kitchen, and where Italy's kitchen data puts the lemonade box
+    // and the preparers' row (its items are 0.1 x 0.15 about their centres).
+    private static readonly Rect s_screen = new Rect(0, 0, 1, 1);
+    private static readonly Rect s_hud = new Rect(0, 0, 1, 0.15f);
+    private static readonly Rect s_customers = new Rect(0, 0.15f, 1, 0.45f);
+    private static readonly Rect s_lemonadeBox = new Rect(0.03f, 0.805f, 0.1f, 0.15f);
+    private static readonly Rect s_preparers = new Rect(0.03f, 0.605f, 0.46f, 0.15f);
+
+    // The hints, each saved as done per player under its number: the round's start and the first
+    // customer of Italy's level 1, food that is ready or spoiled, the play and upgrade menus.
+    // Consecutive hints closed by a tap have rects apart, so one tap closes one.
+    public static TutorialManager TutorialManager()
+    {
+        TutorialManager manager = new GameObject("TutorialManager").AddComponent<TutorialManager>();
+        TutorialMessage.Type tap = TutorialMessage.Type.Default;
+        TutorialItem take = Hint(0, tap, TutorialMessage.Type.OnSpawn, "tut_take", s_lemonadeBox);
+        EngineHost.SetField(take, "m_arrowPosition", new Rect(0.05f, 0.7f, 0.06f, 0.1f));
+        TutorialItem serve = Hint(0, tap, TutorialMessage.Type.OnDropItem, "tut_serve", s_customers);
+        // Let go elsewhere, the lemonade goes back: take it again.
+        EngineHost.SetField(serve, "m_failEvent", TutorialMessage.Type.OnItemReturn);
+        // The composite ends after its 7th step when kitchen upgrade 0 is owned: the coin steps
+        // come last.
+        CompositeTutorialMessage firstCustomer = Hint<CompositeTutorialMessage>(1, TutorialMessage.Type.OnCustomerCame, tap, null, true, false);
+        EngineHost.SetField(firstCustomer, "m_tutorialMessages", new List<TutorialItem>
+        {
+            Hint(0, TutorialMessage.Type.OnCustomerCame, tap, "tut_customer", s_customers, pause: true),
+            take,
+            serve,
+            Hint(0, tap, tap, "tut_served", s_customers, pause: true),
+            Hint(0, tap, tap, "tut_goal", s_hud, pause: true),
+            Hint(0, tap, tap, "tut_patience", s_customers, pause: true),
+            Hint(0, tap, tap, "tut_star", s_hud, pause: true),
+            Hint(0, tap, tap, "tut_coins", s_customers),
+            Hint(0, tap, tap, "tut_coins_end", s_hud, pause: true),
+        });
+        EngineHost.SetField(manager, "m_multiTutorialMessages", new[] { firstCustomer });
+        EngineHost.SetField(manager, "m_tutorialMessages", new[]
+        {
+            Hint(0, TutorialMessage.Type.OnStartGame, tap, "tut_start", s_screen, pause: true),
+            Hint(2, TutorialMessage.Type.OnPrepared, TutorialMessage.Type.OnTakeItem, "tut_prepared", s_preparers),
+            // Its rect follows the spoiled food.
+            Hint(3, TutorialMessage.Type.OnSpoiled, TutorialMessage.Type.OnTakeItem, "tut_spoiled", new Rect()),
+            Hint(4, TutorialMessage.Type.OnShowPlayMenu, tap, "tut_play_menu", s_screen, inGame: false),
+            Hint(5, TutorialMessage.Type.OnShowUpgradeMenu, TutorialMessage.Type.OnButtonPressed, "tut_upgrade_menu", s_screen, inGame: false),
+        });
+        return manager;
+    }
+
+    // A hint that starts on its start event (params 0, 0: Italy's level 1, its first customer, the
+    // first level, the first upgrade) and ends on its end event, or on a tap in its rect.
+    private static TutorialItem Hint(int number, TutorialMessage.Type start, TutorialMessage.Type end, string text, Rect rect, bool pause = false, bool inGame = true)
+    {
+        TutorialItem item = Hint<TutorialItem>(number, start, end, text, inGame, pause);
+        EngineHost.SetField(item, "m_tapPosition", rect);
+        return item;
+    }
+
+    private static T Hint<T>(int number, TutorialMessage.Type start, TutorialMessage.Type end, string text, bool inGame, bool pause) where T : TutorialMessage
+    {
+        T hint = EngineHost.Entries<T>(1)[0];
+        EngineHost.SetField(hint, "m_number", number);
+        EngineHost.SetField(hint, "m_startEvent", start);
+        EngineHost.SetField(hint, "m_endEvent", end);
+        EngineHost.SetField(hint, "m_failEvent", TutorialMessage.Type.Default);
+        EngineHost.SetField(hint, "m_inGame", inGame);
+        EngineHost.SetField(hint, "m_pauseGame", pause);
+        EngineHost.SetField(EngineHost.GetField<Label>(hint, "m_textLabel"), "m_textID", text ?? string.Empty);
+        return hint;
     }
 
     public static PlayMenu PlayScreen()

@@ -343,17 +343,18 @@ public class FrontendTests
         Statistics stats = Profile.Instance().ProfStatistics().GetStatistics();
         stats[Statistics.Key.st_clients_served] = 30;
         stats[Statistics.Key.st_money_earned] = 5000;
-        // The round's end checks them: the money achievements (default goal 1000) are reached.
+        // The round's end checks them: the first two money goals (1000, 5000) are reached.
         AchievementManager.Instance().EndGame();
         List<Achievement> all = AchievementManager.Instance().GetAchievements();
-        Assert.True(all[8].IsAchieved());
-        Assert.Equal(1, Singleton<BinaryStorage>.Instance().GetInt("Anna_ach_8"));
+        Assert.True(all[8].IsAchieved() && all[9].IsAchieved() && !all[12].IsAchieved());
+        Assert.Equal(1, Singleton<BinaryStorage>.Instance().GetInt("Anna_ach_9"));
         Assert.Equal(all.Count(a => a.IsAchieved()), Players.GetScoops());
 
         Press(Main, "m_achievementsButton");
         AchievementMenu menu = Panel<AchievementMenu>("AchieventScreen");
         List<IScrollListItem> items = Field<List<IScrollListItem>>(menu, "m_scrollItems");
         Assert.Equal(20, items.Count);
+        Assert.Equal(20, items.Select(item => Field<string>(item, "m_desc")).Distinct().Count());
         for (int i = 0; i < all.Count; i++)
         {
             Assert.Equal(all[i].GetDesc(), Field<string>(items[i], "m_desc"));

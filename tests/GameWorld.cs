@@ -136,10 +136,12 @@ public static class GameWorld
 
     public static T Field<T>(object owner, string field) => EngineHost.GetField<T>(owner, field);
 
-    // The frontend loaded directly, after the managers that live on from the first scene.
+    // The frontend loaded directly, after what the first scene makes: the managers that live on
+    // from it, then the profile (LogoMenu.Start).
     public static void LoadFrontend()
     {
         FrontendScene.Managers();
+        Profile.Instance();
         EngineHost.LoadScene("Frontend");
     }
 
@@ -167,15 +169,19 @@ public static class GameWorld
         Xunit.Assert.DoesNotContain("Error", Output.ToString());
     }
 
-    // Player Ann made in the frontend of a first run and saved (`profile` adds to her profile
-    // before the save). Returns the save folder.
-    public static string SaveWithPlayer(Action profile = null)
+    // Player Ann made in the frontend of a first run, past the tutorial unless told, and saved
+    // (`profile` adds to her profile before the save). Returns the save folder.
+    public static string SaveWithPlayer(Action profile = null, bool tutorial = true)
     {
         string save = Fresh();
         LoadFrontend();
         Frames(1);
         Profile.Instance().Players().SetCurrentPlayer(0);
         Profile.Instance().CreatePlayer("Ann", 1, false);
+        for (int i = 0; tutorial && i < TutorialManager.Instance().GetMessageCount(); i++)
+        {
+            Profile.Instance().Tutorial().CompliteTutorialItem(i);
+        }
         profile?.Invoke();
         Profile.Instance().Save();
         return save;
@@ -188,7 +194,7 @@ public static class GameWorld
         Fresh(save);
         EngineHost.LoadScene(SceneBuilders.FirstScene);
         scene?.Invoke();
-        Xunit.Assert.True(RunUntil(() => EngineHost.LoadedScene == "Frontend", 30), Log());
+        Xunit.Assert.True(RunUntil(() => EngineHost.LoadedScene == "Frontend", 200), Log());
         Frames(20);
     }
 }

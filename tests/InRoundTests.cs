@@ -9,9 +9,9 @@ namespace Tests;
 
 using Assert = Xunit.Assert;
 
-// What happens in a round of Italy's first level besides the kitchen, played as a user would:
-// the pause menu, achievements earned in play, tutorials, the hint after lost rounds. Achievement
-// goals and tutorial messages are scene values: the tests give them as a scene would.
+// What happens in a round besides the kitchen, played as a user would: the pause menu,
+// achievements earned in play, the tutorial, the hint after lost rounds. Achievement goals and
+// tutorial hints are the host's scene values.
 public class InRoundTests
 {
     static FrontendPanel HudPanel() { return HudManager.Instance().GetCurrentPanel(); }
@@ -86,112 +86,144 @@ public class InRoundTests
     [Fact]
     public void AchievementsAreEarnedInPlayOnceAndKept()
     {
-        StartLevel(scene: () =>
+        // Ann one short of the first customers, cocktails, money and tips goals, in the Tropics'
+        // second level, whose boxes stand where Italy's lemonade and dough do.
+        Vector2 cocktail = Lemonade, iceCream = Dough;
+        StartLevel(1, 1, save: SaveWithPlayer(() =>
         {
-            AchievementManager scene = Panel<AchievementManager>("AchievementManager");
-            void Set(string achievement, string field, object value) { EngineHost.SetField(Field<Achievement>(scene, achievement), field, value); }
-            foreach (string a in new[] { "m_allStars", "m_serveAllClients", "m_serveDrink", "m_servePizza", "m_serveClient1", "m_recieveTips", "m_completeGame", "m_buyUpgrades" })
-            {
-                Set(a, "m_goal", 1);
-            }
-            Set("m_serveDrink", "m_food", Statistics.Key.st_served_drinks);
-            Set("m_serveAllClients", "m_levels", true);
-            Set("m_serveClientChain", "m_goal", 2);
-            Set("m_recieveCoins1", "m_goal", 30);
-            Set("m_recieveTips", "m_money", Statistics.Key.st_money_tips);
-        });
+            List<Achievement> goals = AchievementManager.Instance().GetAchievements();
+            Profile.Instance().UnlockFullGame();
+            Stats()[Statistics.Key.st_clients_served] = goals[14].GetGoal() - 1;
+            Stats()[Statistics.Key.st_served_cocktails] = goals[6].GetGoal() - 1;
+            Stats()[Statistics.Key.st_money_earned] = goals[8].GetGoal() - 1;
+            Stats()[Statistics.Key.st_money_tips] = goals[10].GetGoal() - 1;
+            Profile.Instance().ProfStatistics().Save();
+        }));
         List<Achievement> all = AchievementManager.Instance().GetAchievements();
         Assert.True(InProgress(), Log());
 
-        // A lemonade served: a drink and a customer, announced and saved at once.
-        Assert.True(GameWorld.RunUntil(() => Waiting(2)), Log());
-        Drag(Lemonade, Seat(2));
-        Assert.Equal(new[] { 2, 14 }, Enumerable.Range(0, all.Count).Where(i => all[i].IsAchieved()));
-        GameWorld.Frames(1);
-        MessageManager messages = MessageManager.Instance();
-        Assert.Equal(new[] { all[2].GetDesc(), all[14].GetDesc() }, Field<Queue<string>>(messages, "m_messages").Prepend(Field<string>(messages, "m_current")));
-        Assert.Equal("Serve 1 dishes", all[2].GetDesc());
-        Assert.True(Saved("Ann_ach_2") == 1 && Saved("Ann_ach_14") == 1 && Saved("Ann_ach_3") == 0);
-
-        // A pizza to the next customer: two served in a row.
+        // An ice cream to the second customer: the customers goal, announced and saved at once.
         Assert.True(GameWorld.RunUntil(() => Waiting(0)), Log());
-        Cook(Dough, Oven);
-        Drag(Oven, Seat(0));
-        Assert.True(all[3].IsAchieved() && all[13].IsAchieved());
+        Drag(iceCream, Seat(0));
+        Assert.Equal(new[] { 14 }, Enumerable.Range(0, all.Count).Where(i => all[i].IsAchieved()));
+        GameWorld.Frames(1);
+        Assert.Equal(all[14].GetDesc(), Field<string>(MessageManager.Instance(), "m_current"));
+        Assert.Equal("Serve 50 customers", all[14].GetDesc());
+        Assert.True(Saved("Ann_ach_14") == 1 && Saved("Ann_ach_6") == 0);
 
-        // The round's end: money and tips earned; two customers lost, no star.
+        // A cocktail: the cocktails goal; as a drink it counts for the drinks too, for no other dish.
+        Assert.True(GameWorld.RunUntil(() => Waiting(4)), Log());
+        Drag(cocktail, Seat(4));
+        Assert.True(all[6].IsAchieved());
+        Assert.Equal(new[] { 1, 0, 0, 0, 0 }, new[] { 2, 3, 4, 5, 7 }.Select(i => all[i].GetCurrent()));
+
+        // The round's end: money and tips earned.
         Assert.True(RoundOver(), Log());
         Assert.True(all[8].IsAchieved() && all[10].IsAchieved());
-        Assert.False(all[1].IsAchieved() || all[0].IsAchieved() || all[18].IsAchieved());
+        Assert.False(all[9].IsAchieved() || all[17].IsAchieved());
 
-        // The level won and banked: the next round's start finds it completed; no upgrade bought.
-        Press(HudPanel(), "m_continueButton");
-        Press(HudPanel(), "m_playButton");
+        // The next round's start: the four kept, none earned again.
+        Press(HudPanel(), "m_retryButton");
         Assert.True(InProgress(), Log());
-        Assert.True(all[18].IsAchieved() && !all[11].IsAchieved());
-        Assert.Equal(7, all.Count(a => a.IsAchieved()));
-        Assert.Equal(7, Profile.Instance().Players().GetScoops());
-        Assert.Equal(7, Enumerable.Range(0, all.Count).Count(i => Saved("Ann_ach_" + i) == 1));
+        Assert.Equal(4, all.Count(a => a.IsAchieved()));
+        Assert.Equal(4, Profile.Instance().Players().GetScoops());
+        Assert.Equal(4, Enumerable.Range(0, all.Count).Count(i => Saved("Ann_ach_" + i) == 1));
         Clean();
     }
 
-    // Two tutorial messages as a scene gives them: a tap hint at the start of level 1 that pauses
-    // the game, and one from taking food out of a box until it goes back.
-    static void Tutorials()
+    static TutorialMessage Hint() { return TutorialManager.Instance().GetCurrentTutorial(); }
+
+    // The first customer's hint: its step now showing, and a tap on that step's rect.
+    static int Step() { return Field<int>(Hint(), "m_currentMessage"); }
+
+    static void TapStep()
     {
-        TutorialItem Item(int number, TutorialMessage.Type start, TutorialMessage.Type end, bool pause, string text)
-        {
-            TutorialItem item = EngineHost.Entries<TutorialItem>(1)[0];
-            EngineHost.SetField(item, "m_number", number);
-            EngineHost.SetField(item, "m_startEvent", start);
-            EngineHost.SetField(item, "m_endEvent", end);
-            EngineHost.SetField(item, "m_failEvent", TutorialMessage.Type.Default);
-            EngineHost.SetField(item, "m_pauseGame", pause);
-            EngineHost.SetField(Field<Label>(item, "m_textLabel"), "m_textID", text);
-            EngineHost.SetField(item, "m_tapPosition", new Rect(0.4f, 0.4f, 0.2f, 0.2f));
-            return item;
-        }
-        EngineHost.SetField(new GameObject("TutorialManager").AddComponent<TutorialManager>(), "m_tutorialMessages", new[]
-        {
-            Item(0, TutorialMessage.Type.OnStartGame, TutorialMessage.Type.Default, true, "tut_welcome"),
-            Item(1, TutorialMessage.Type.OnSpawn, TutorialMessage.Type.OnItemReturn, false, "tut_serve"),
-        });
+        GameWorld.Tap(Field<List<TutorialItem>>(Hint(), "m_tutorialMessages")[Step()].GetTapRect());
     }
 
     [Fact]
-    public void TutorialsStartOnTheirEventsAndAreDoneOnce()
+    public void ANewPlayersFirstLevelWalksThroughTheTutorialOnce()
     {
-        string save = StartLevel(scene: Tutorials);
-        // The start hint shows and holds the round before its start card ends.
-        GameWorld.Frames(30);
-        TutorialMessage hint = TutorialManager.Instance().GetCurrentTutorial();
-        Assert.Equal(0, hint.GetNumber());
-        Assert.Equal("tut_welcome", Field<Label>(hint, "m_textLabel").GetText());
-        Assert.True(Time.timeScale == 0 && !ProgressManager.Instance().IsGameInProgress());
+        // The play menu's hint shows for a new player until a tap: then the one on Play.
+        string save = SaveWithPlayer(tutorial: false);
+        StartOn(save);
+        Press(Panel<MainMenu>("MainScreen"), "m_playButton");
+        Assert.Equal(4, Hint().GetNumber());
+        StartLevel(save: save);
+        Assert.Equal(1, Saved("Ann_tutorial_4"));
 
-        // A tap on it: it closes two seconds later, the round goes on, it is kept as done.
-        GameWorld.Tap(hint.GetTapRect());
+        // The start hint holds the round before its start card ends; a tap closes it 2 s later.
+        GameWorld.Frames(30);
+        Assert.Equal(0, Hint().GetNumber());
+        Assert.Equal(Util.Translate("tut_start"), Field<Label>(Hint(), "m_textLabel").GetText());
+        Assert.True(Time.timeScale == 0 && !ProgressManager.Instance().IsGameInProgress());
+        GameWorld.Tap(Hint().GetTapRect());
         Assert.True(InProgress(), Log());
-        Assert.False(TutorialManager.Instance().Active());
         Assert.Equal(1, Saved("Ann_tutorial_0"));
 
-        // Food out of a box starts the second; going back, it is done.
-        Input.SetTouches(Finger(Lemonade, TouchPhase.Began));
-        EngineHost.Frame(GameWorld.Step);
-        Assert.Equal(1, TutorialManager.Instance().GetCurrentTutorial().GetNumber());
+        // The first customer: the steps pause the round until a tap, then walk the order.
+        Assert.True(GameWorld.RunUntil(() => TutorialManager.Instance().Active()), Log());
+        Assert.Equal(1, Hint().GetNumber());
+        Assert.True(Waiting(2) && Step() == 0 && Time.timeScale == 0);
+        TapStep();
+        Assert.Equal(1, Step());
+        // Only the lemonade box takes a touch; let go away from the customer, it goes back.
+        Input.SetTouches(Finger(Dough, TouchPhase.Began));
+        GameWorld.Frames(2);
+        Assert.False(ElementsManager.Instance().IsCarryingItem());
+        Drag(Lemonade, Table);
+        Assert.Equal(1, Step());
+        Drag(Lemonade, Seat(2));
+        Assert.Equal(3, Step());
+        Assert.True(At(2).IsSatisfied() && Time.timeScale == 0);
+        for (int step = 3; step < 7; step++)
+        {
+            TapStep();
+            Assert.Equal(step + 1, Step());
+        }
+        // The coins, taken, then the last word.
         Assert.Equal(1, Time.timeScale);
         GameWorld.Frames(2);
+        TapAt(Seat(2));
+        Assert.True(ProgressManager.Instance().GetProfit() > 0);
+        Assert.Equal(8, Step());
+        TapStep();
         Assert.False(TutorialManager.Instance().Active());
         Assert.Equal(1, Saved("Ann_tutorial_1"));
         Clean();
 
-        // The game quit and started again on its save: neither shows again.
-        EngineHost.SendApplicationQuit();
-        StartLevel(scene: Tutorials, save: save);
+        // A retry, or the game started again on its save: none shows again.
+        GameWorld.Escape();
+        Press(HudPanel(), "m_restartButton");
         Assert.True(InProgress(), Log());
-        Input.SetTouches(Finger(Lemonade, TouchPhase.Began));
-        GameWorld.Frames(3);
+        Assert.True(GameWorld.RunUntil(() => Waiting(2)), Log());
         Assert.False(TutorialManager.Instance().Active());
+        EngineHost.SendApplicationQuit();
+        StartLevel(save: save);
+        Assert.True(InProgress(), Log());
+        Assert.True(GameWorld.RunUntil(() => Waiting(2)), Log());
+        Assert.False(TutorialManager.Instance().Active());
+
+        // A second player sees them; with kitchen upgrade 0 the first customer's coin steps are left out.
+        Profile.Instance().Players().SetCurrentPlayer(1);
+        Profile.Instance().CreatePlayer("Bob", 0, false);
+        EngineHost.SendApplicationQuit();
+        StartLevel(save: save);
+        Profile.Instance().Upgrades().SetKitchenUpgrade(0, true);
+        GameWorld.Frames(30);
+        Assert.Equal(0, Hint().GetNumber());
+        GameWorld.Tap(Hint().GetTapRect());
+        Assert.True(InProgress(), Log());
+        Assert.True(GameWorld.RunUntil(() => TutorialManager.Instance().Active()), Log());
+        TapStep();
+        GameWorld.Frames(1);
+        Drag(Lemonade, Seat(2));
+        for (int step = 3; step < 7; step++)
+        {
+            TapStep();
+        }
+        Assert.False(TutorialManager.Instance().Active());
+        Assert.Equal(1, Saved("Bob_tutorial_1"));
         Clean();
     }
 

@@ -54,13 +54,13 @@ public class PlayLevelTests
             .OfType<FoodItem>().FirstOrDefault(f => f.GetCollisionRect().resultRect.Contains(at));
     }
 
-    static void TapAt(Vector2 at)
+    internal static void TapAt(Vector2 at)
     {
         GameWorld.Tap(new Rect(at.x * Screen.width, at.y * Screen.height, 0, 0));
         GameWorld.Frames(1);
     }
 
-    static Customer At(int seat)
+    internal static Customer At(int seat)
     {
         return CustomerManager.Instance().GetActiveCustomers().FirstOrDefault(c => c.GetPlace() == seat);
     }

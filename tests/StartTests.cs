@@ -16,9 +16,8 @@ public class StartTests
         EngineHost.LoadScene(SceneBuilders.FirstScene);
         EngineHost.Frame(GameWorld.Step);
         Clean();
-        LogoMenu logos = Panel<LogoMenu>("LogoMenu");
-        Assert.Equal(2, Field<List<SimpleImage>>(logos, "m_screens").Count);
-        Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend", 30));
+        Assert.Equal(2, Field<List<SimpleImage>>(Panel<LogoMenu>("LogoMenu"), "m_screens").Count);
+        Assert.True(GameWorld.RunUntil(() => EngineHost.LoadedScene == "Frontend", 200));
         GameWorld.Frames(2);
         Assert.Null(GameObject.Find("Starter"));
         Assert.True(FrontendManager.Instance().IsLoaded());
@@ -37,6 +36,41 @@ public class StartTests
         Start();
         Assert.Equal(FrontendManager.Menu.MainMenu, FrontendManager.Instance().CurrentMenu);
         Assert.Equal("Ann", Profile.Instance().Players().GetPlayerName());
+        Clean();
+    }
+
+    [Fact]
+    public void EachLogoShowsAtFullOpacityForItsShowTimeAndATapSkipsToItsFadeOut()
+    {
+        GameWorld.Fresh();
+        EngineHost.LoadScene(SceneBuilders.FirstScene);
+        LogoMenu logos = Panel<LogoMenu>("LogoMenu");
+        int Screen() => Field<int>(logos, "m_curScreen");
+        float Opacity() => Field<float>(logos, "m_curOpacity");
+        float show = Field<float>(logos, "m_showTime");
+        int[] full = new int[2];
+        while (EngineHost.LoadedScene == SceneBuilders.FirstScene)
+        {
+            EngineHost.Frame(GameWorld.Step);
+            if (Opacity() == 1 && Screen() < 2)
+            {
+                full[Screen()]++;
+            }
+        }
+        Assert.All(full, frames => Assert.InRange(frames * GameWorld.Step, show, show + 2 * GameWorld.Step));
+
+        // A tap before the minimum show time is passed over; one after it starts the fade-out.
+        GameWorld.Fresh();
+        EngineHost.LoadScene(SceneBuilders.FirstScene);
+        logos = Panel<LogoMenu>("LogoMenu");
+        GameWorld.Frames(5);
+        GameWorld.Tap(new Rect(500, 300, 10, 10));
+        Assert.True(Opacity() < 1 && Field<float>(logos, "m_curTime") < Field<float>(logos, "m_appearTime"));
+        GameWorld.Frames(15);
+        Assert.Equal(1, Opacity());
+        GameWorld.Tap(new Rect(500, 300, 10, 10));
+        Assert.True(Opacity() < 1 && Screen() == 0);
+        Assert.True(GameWorld.RunUntil(() => Screen() == 1, 15));
         Clean();
     }
 }
