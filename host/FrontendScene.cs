@@ -96,10 +96,12 @@ public static class FrontendScene
         }
     }
 
-    // Tutorial rects, in screen fractions (x, y from the top): the whole screen, the HUD's top bar,
-    // the customers' row above the kitchen, and where Italy's kitchen data puts the lemonade box
-    // and the preparers' row (its items are 0.1 x 0.15 about their centres).
+    // Tutorial rects, in screen fractions (x, y from the top): the whole screen, the upgrade table's
+    // first cell, the HUD's top bar, the customers' row above the kitchen, and where Italy's
+    // kitchen data puts the lemonade box and the preparers' row (its items are 0.1 x 0.15 about
+    // their centres).
     private static readonly Rect s_screen = new Rect(0, 0, 1, 1);
+    private static readonly Rect s_firstUpgrade = new Rect(0.2f, 0.25f, 0.15f, 0.25f);
     private static readonly Rect s_hud = new Rect(0, 0, 1, 0.15f);
     private static readonly Rect s_customers = new Rect(0, 0.15f, 1, 0.45f);
     private static readonly Rect s_lemonadeBox = new Rect(0.03f, 0.805f, 0.1f, 0.15f);
@@ -140,7 +142,7 @@ public static class FrontendScene
             // Its rect follows the spoiled food.
             Hint(3, TutorialMessage.Type.OnSpoiled, TutorialMessage.Type.OnTakeItem, "tut_spoiled", new Rect()),
             Hint(4, TutorialMessage.Type.OnShowPlayMenu, tap, "tut_play_menu", s_screen, inGame: false),
-            Hint(5, TutorialMessage.Type.OnShowUpgradeMenu, TutorialMessage.Type.OnButtonPressed, "tut_upgrade_menu", s_screen, inGame: false),
+            Hint(5, TutorialMessage.Type.OnShowUpgradeMenu, TutorialMessage.Type.OnButtonPressed, "tut_upgrade_menu", s_firstUpgrade, inGame: false),
         });
         return manager;
     }

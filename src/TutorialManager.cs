@@ -147,7 +147,7 @@ public class TutorialManager : SingletonGameObject<TutorialManager>
         item.EventAchieved -= OnAchieved;
         item.EventFailed -= OnFailed;
         // A failed step is reset and listens for a start again, so it can be repeated.
-        m_currentTutorial.Reset();
+        item.Reset();
         m_currentTutorial = null;
         item.EventStarted += OnStarted;
     }

@@ -228,6 +228,32 @@ public class InRoundTests
     }
 
     [Fact]
+    public void FoodReadyDuringTheFirstCustomersStepsStillLetsTheRoundEnd()
+    {
+        // A new player's pizza in the oven before the first customer comes.
+        StartLevel(save: SaveWithPlayer(tutorial: false));
+        GameWorld.Frames(30);
+        GameWorld.Tap(Hint().GetTapRect());
+        Assert.True(InProgress(), Log());
+        Drag(Dough, Oven);
+
+        // Its food-ready hint takes the place of the steps; taking the pizza ends it.
+        Assert.True(GameWorld.RunUntil(() => TutorialManager.Instance().Active()), Log());
+        TapStep();
+        Assert.True(GameWorld.RunUntil(() => Hint()?.GetNumber() == 2), Log());
+        Drag(Oven, Table);
+        Assert.Null(Hint());
+
+        // The round ends on its result; the unfinished steps show again on a retry.
+        Assert.True(RoundOver(), Log());
+        Clean();
+        Press(HudPanel(), "m_retryButton");
+        Assert.True(InProgress(), Log());
+        Assert.True(GameWorld.RunUntil(() => TutorialManager.Instance().Active()), Log());
+        Assert.True(Hint().GetNumber() == 1 && Step() == 0);
+    }
+
+    [Fact]
     public void TwoLostRoundsInARowShowTheBuyUpgradesHintOnce()
     {
         StartLevel();

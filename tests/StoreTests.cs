@@ -156,6 +156,41 @@ public class StoreTests
     }
 
     [Fact]
+    public void Upgrades_ANewPlayersHintHoldsThePanelUntilTheFirstUpgradeIsBought()
+    {
+        // From the first scene, a new player who can pay for the first upgrade: past the play
+        // menu's hint, the upgrade panel's.
+        StartOn(SaveWithPlayer(() => Players.SetMoney(100), tutorial: false));
+        Press(Main, "m_playButton");
+        Press(Play, "m_upgradeButton");
+        TutorialMessage hint = TutorialManager.Instance().GetCurrentTutorial();
+        Assert.Equal(5, hint.GetNumber());
+
+        // Continue, away from the hint, is held.
+        Press(Upgrades, "m_continueButton");
+        Assert.Equal(Menu.UpgradeScreen, Current);
+        Assert.Same(hint, TutorialManager.Instance().GetCurrentTutorial());
+
+        // The first upgrade, where the hint points: bought, and the hint done and saved.
+        DynamicButton first = Field<DynamicButton[]>(Upgrades, "m_upgradeButtons")[0];
+        first.SetRect(hint.GetTapRect());
+        Tap(first.GetRect());
+        Assert.Equal(1, UpgradesManager.Instance().GetGrade(0, 0));
+        Assert.Equal(0, Players.GetMoney());
+        Assert.False(TutorialManager.Instance().Active());
+        Assert.True(Profile.Instance().Tutorial().IsTutorialItemComplited(5));
+
+        // The panels lead on again: to the main menu, into help and back.
+        Press(Upgrades, "m_continueButton");
+        Press(Play, "m_backButton");
+        Press(Main, "m_helpButton");
+        Assert.Equal(Menu.Help, Current);
+        Press(Panel<HelpMenu>("HelpScreen"), "m_backButton");
+        Assert.Equal(Menu.MainMenu, Current);
+        Clean();
+    }
+
+    [Fact]
     public void Store_CoinsLadlesFullGameRestore()
     {
         using PromoServer server = new PromoServer("{}");
