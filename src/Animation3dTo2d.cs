@@ -102,9 +102,9 @@ public class Animation3dTo2d : MonoBehaviour
 		
 			GUI.depth = 3;
 			
-			// The constant converts radians to degrees. It is applied to the quaternion's y part,
-			// so the result only tracks the angle for small turns.
-			float angle = 57.29578f * transform.rotation.y;
+			// The quaternion's y part is the sine of half the turn about y: twice its arcsine, in
+			// degrees.
+			float angle = 2f * Mathf.Asin(transform.rotation.y) * Mathf.Rad2Deg;
 			
 		    m_pivot.Set(m_rect.x + m_rect.width / 2, m_rect.y + m_rect.height / 2);
 			

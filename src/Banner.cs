@@ -115,8 +115,8 @@ public class Banner
             {
                 // Deinit before the callback, so a new banner shown from the callback can open.
                 DeInit();
+                Util.OpenURL(m_link);
                 SystemMessageManager.Instance().OnBannerSelect(1);
-                Util.OpenURL(m_link);                
             }
             else if (m_noButton.Tick(delta))
             {

@@ -156,6 +156,7 @@ public class BinaryStorage : Singleton<BinaryStorage>
 	{
 		byte[] data = GetAsByteArray();
 		byte[] cryptoData = EncryptData(data);
+		bool saved = true;
 		try {
 			using (FileStream fileStream = File.Create(GetSavePath())) {
 				BinaryWriter binaryStream = new BinaryWriter(fileStream);
@@ -164,6 +165,7 @@ public class BinaryStorage : Singleton<BinaryStorage>
 			}
 		} catch (Exception e) {
 			Util.DebugLog("Save failed:" + e.Message);
+			saved = false;
 		}
 		
 		try {
@@ -176,7 +178,7 @@ public class BinaryStorage : Singleton<BinaryStorage>
 			Util.DebugLog("Save backup failed:" + e.Message);
 		}
 
-		return true;
+		return saved;
 	}
 	
 	public bool Load()

@@ -16,7 +16,7 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
     #endregion
 
     #region consts
-    static string m_urlServer = "http://server1.dortarex.com/UDS/update_hd.php";
+    static string m_urlServer = "https://server1.dortarex.com/UDS/update_hd.php";
     #endregion
 
     #region dynamicdata
@@ -74,9 +74,6 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
     #region interface
     public void GetCrossPromo()
     {
-        m_proccessingBanner = true;
-        m_hasBanner = false;
-
         if (Singleton<StoreManager>.Instance().CurrentStore == StoreManager.Store.NONE)
         {
             Debug.Log("CrossPromoHelper::GetCrossPromo No store -- no need for banner");
@@ -86,6 +83,8 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
 
         if (InternetConnection.Have())
         {
+            m_proccessingBanner = true;
+            m_hasBanner = false;
             string requestString = CreateRequestString(0);
             WWW www = CreateRequest(requestString);
             StartCoroutine(WaitForRespond(www));
@@ -234,7 +233,8 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
         {
             WWW image = new WWW(imagelink);
             yield return image;
-            if (image.texture == null)
+            Texture2D texture = image.texture;
+            if (!string.IsNullOrEmpty(image.error) || texture == null)
             {
                 Debug.LogError("CrossPromoHelper::FetchBanner image load fail");
                 m_bannerImage = null;
@@ -243,10 +243,10 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
                 yield break;
             }
 
-            var bytes = image.texture.EncodeToPNG();
+            var bytes = texture.EncodeToPNG();
             File.WriteAllBytes(m_pathImages + "/" + imagename, bytes);
 
-            m_bannerImage = image.texture;
+            m_bannerImage = texture;
             m_bannerLink = link;
             m_bannerText = text;
             m_hasBanner = true;

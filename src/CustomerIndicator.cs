@@ -78,9 +78,9 @@ public class CustomerIndicator
 					num3 += orders[i].GetObject().GetBase().GetImage().GetRect().width * orders[i].GetObject().GetHudScale();
 				}
 				// When the scaled order images plus gaps are wider than m_maxWidth of the cloud,
-				// the gap becomes negative so the images overlap to fit. With one order the
-				// division has a zero denominator.
-				if (num3 + this.m_offset * rect2.width * (float)(orders.Length - 1) > num)
+				// the gap becomes negative so the images overlap to fit. One order has no gap to
+				// shrink.
+				if (orders.Length > 1 && num3 + this.m_offset * rect2.width * (float)(orders.Length - 1) > num)
 				{
 					num4 = -(num3 - num) / (float)(orders.Length - 1);
 					num3 = num;

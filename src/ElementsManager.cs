@@ -211,18 +211,8 @@ public class ElementsManager : Singleton<ElementsManager>
             }
         }
 
-        // Removals are applied before additions, and both happen only after iteration, so items
+        // Additions are applied before removals, and both happen only after iteration, so items
         // registered or deregistered during input handling take effect on the next tick.
-        if (m_elementsToDelete.Count > 0)
-        {
-            
-            for (int i = 0; i < m_elementsToDelete.Count; i++)
-            {
-                m_elements.Remove(m_elementsToDelete[i]);
-            }
-            
-            m_elementsToDelete.Clear();
-        }
         if (m_elementsToAdd.Count > 0)
         {
     
@@ -232,6 +222,16 @@ public class ElementsManager : Singleton<ElementsManager>
             }
         
             m_elementsToAdd.Clear();
+        }
+        if (m_elementsToDelete.Count > 0)
+        {
+            
+            for (int i = 0; i < m_elementsToDelete.Count; i++)
+            {
+                m_elements.Remove(m_elementsToDelete[i]);
+            }
+            
+            m_elementsToDelete.Clear();
         }
     }
     

@@ -49,8 +49,12 @@ public class Firework
 			for (int i = 0; i < this.m_animations.Count; i++)
 			{
 				// m_startTime must have at least as many entries as m_positions. The effect stays
-				// active while any started animation is still playing.
-				if (this.m_startTime[i] < this.m_currentTime && this.m_animations[i].IsPlaying())
+				// active while any animation is yet to start or still playing.
+				if (this.m_startTime[i] >= this.m_currentTime)
+				{
+					this.m_active = true;
+				}
+				else if (this.m_animations[i].IsPlaying())
 				{
 					this.m_animations[i].Tick(delta);
 					this.m_active = true;

@@ -113,17 +113,8 @@ public class KitchenManager : Singleton<KitchenManager>
 		if (!m_enabled)
 			return;
 
-	    // Removals are applied before additions, so an item added and removed in the same frame is
-	    // still added.
-	    if (m_foodItemsToDel.Count > 0)
-	    {
-            for (int i = 0; i < m_foodItemsToDel.Count; i++)
-            {
-                m_foodItems.Remove(m_foodItemsToDel[i]);
-            }
-            m_foodItemsToDel.Clear();
-        }
-
+	    // Additions are applied before removals, so an item added and removed in the same frame is
+	    // gone.
         if (m_foodItemsToAdd.Count > 0)
         {
             for (int i = 0; i < m_foodItemsToAdd.Count; i++)
@@ -131,6 +122,15 @@ public class KitchenManager : Singleton<KitchenManager>
                 m_foodItems.Add(m_foodItemsToAdd[i]);
             }
             m_foodItemsToAdd.Clear();
+        }
+
+	    if (m_foodItemsToDel.Count > 0)
+	    {
+            for (int i = 0; i < m_foodItemsToDel.Count; i++)
+            {
+                m_foodItems.Remove(m_foodItemsToDel[i]);
+            }
+            m_foodItemsToDel.Clear();
         }
 
 		foreach (var item in m_foodItems)

@@ -142,7 +142,7 @@ public class LogoMenu : MonoBehaviour
             m_curTime = 0;
 
             // After the last logo, drawing stops and the list is released before the menu loads.
-            if (m_curScreen == m_screens.Count)
+            if (m_curScreen >= m_screens.Count)
             {
                 m_enabled = false;
 

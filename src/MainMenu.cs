@@ -115,13 +115,14 @@ public class MainMenu : FrontendPanel
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("Error unpacking 'jar:file://" + unpackPath + "!/assets/Logos/" + fileName);
+                return;
             }
             File.WriteAllBytes(filePath + fileName, www.bytes);
         }
 
         unpackPath = filePath + fileName;
 
-        // Opened without an existence check, so a failed unpack makes this throw.
+        // A failed unpack returned above, so the cached file is there.
         FileStream fs = File.OpenRead(unpackPath);
 
         byte[] bytes = new byte[fs.Length];

@@ -385,7 +385,7 @@ public class PlayMenu : FrontendPanel
                 SingletonGameObject<MainManager>.Instance().SetCurrentLocation(i);
                 // Past this location entirely, the last normal level (14) is selected; otherwise
                 // the level within it.
-                if (currentLevel2 > (i + 1) * 15)
+                if (currentLevel2 >= (i + 1) * 15)
                 {
                     SingletonGameObject<MainManager>.Instance().SetCurrentLevel(14);
                 }

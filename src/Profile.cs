@@ -48,7 +48,9 @@ public class Profile : SingletonGameObject<Profile>
 			// The counter is bumped and saved before the full Save, which flushes the storage to
 			// disk.
 			stats[Statistics.Key.st_quits_after_rateus] += 1;
-			m_profStatistics.Save();
+			// Statistics are saved under the player's name, so only while a player is selected.
+			if (m_players.GetCurrentPlayer() != -1)
+				m_profStatistics.Save();
 
             Save();
         }
@@ -61,7 +63,9 @@ public class Profile : SingletonGameObject<Profile>
 	{
 		var stats = m_profStatistics.GetStatistics();
 		stats[Statistics.Key.st_quits_after_rateus] += 1;
-		m_profStatistics.Save();
+		// Statistics are saved under the player's name, so only while a player is selected.
+		if (m_players.GetCurrentPlayer() != -1)
+			m_profStatistics.Save();
 
 		Save();
 	}

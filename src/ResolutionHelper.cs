@@ -35,7 +35,9 @@ public class ResolutionHelper : MonoBehaviour
 				if (FrontendManager.Instance().IsActive() || GameManager.IsAlive())
 				{
 					m_showBlackScreen = true;
+					Schedule.Action(BlackScreenOff, 5f);
 				}
+				sm_wasFullscreen = fullScr;
 				m_lastChange = Time.realtimeSinceStartup;
 			}
 		}

@@ -505,7 +505,10 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
             while (!www.isDone)
             {
             }
-            File.WriteAllBytes(storageDir + "HC2_mini_" + lang + ".png", www.bytes);
+            if (string.IsNullOrEmpty(www.error))
+            {
+                File.WriteAllBytes(storageDir + "HC2_mini_" + lang + ".png", www.bytes);
+            }
         }
 
         path = storageDir + "HC2_mini_" + lang;
@@ -527,6 +530,7 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
 
         byte[] bytes = new byte[fileStream.Length];
         fileStream.Read(bytes, 0, bytes.Length);
+        fileStream.Close();
 
         // The 4 by 4 size is a placeholder; LoadImage resizes the texture to the image.
         Texture2D tex = new Texture2D(4, 4);

@@ -205,6 +205,8 @@ public class CompositeTutorialMessage : TutorialMessage
 
         if (m_tutorialMessages.Count == m_currentMessage)
         {
+            // The index stays on the last child, so Reset, Draw and Tick still find one.
+            m_currentMessage--;
             Achieve();
         }
         else if (m_param == 0 && m_param2 == 0 && m_currentMessage == 7 &&
@@ -280,6 +282,7 @@ public class TutorialItem : TutorialMessage
 
     public override void DeInit()
     {
+        base.DeInit();
     }
 
     public override void ResetPosition()

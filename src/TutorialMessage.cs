@@ -149,10 +149,10 @@ public class TutorialMessage  {
 			        {
 						Achieve();
 			        }
-			        else
+			        else if (!SingletonGameObject<ScheduleHelper>.Instance().HaveAction(Achieve))
 			        {
     			        // Outside the mini game the start hint closes two seconds after the tap
-    			        // rather than at once.
+    			        // rather than at once, scheduled once.
     			        Schedule.Action(Achieve, 2.0f);
 			        }
 			    }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static GameWorld;
@@ -71,6 +72,39 @@ public class StartTests
         GameWorld.Tap(new Rect(500, 300, 10, 10));
         Assert.True(Opacity() < 1 && Screen() == 0);
         Assert.True(GameWorld.RunUntil(() => Screen() == 1, 15));
+        Clean();
+    }
+
+    // A package with no logos: the menu still loads. The title image that failed to unpack is not
+    // cached, so a later start, on a package that has it, unpacks it.
+    [Fact]
+    public void WithNoLogosTheMenuLoadsAndAFailedTitleUnpackIsTriedAgain()
+    {
+        string save = GameWorld.Fresh();
+        string assets = SceneBuilders.FindAssets();
+        string data = Path.Combine(save, "data");
+        void Package(bool logos)
+        {
+            foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(assets, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                if (logos || !copy.Contains("Logos"))
+                {
+                    File.Copy(file, copy, true);
+                }
+            }
+        }
+        Package(false);
+        StartOn(save, () => EngineHost.DataPath = data);
+        Assert.True(FrontendManager.Instance().IsLoaded());
+        Assert.Empty(EngineHost.Exceptions);
+        string title = Path.Combine(EngineHost.TemporaryCachePath, "Happy_chef_2_inscription_" + TextHelper.Instance().GetLanguage() + ".png");
+        Assert.False(File.Exists(title));
+
+        Package(true);
+        StartOn(save, () => EngineHost.DataPath = data);
+        Assert.True(new FileInfo(title).Length > 0);
         Clean();
     }
 }

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -170,6 +174,15 @@ public class StoreTests
         Press(Upgrades, "m_continueButton");
         Assert.Equal(Menu.UpgradeScreen, Current);
         Assert.Same(hint, TutorialManager.Instance().GetCurrentTutorial());
+
+        // The hints reset, as a language change does: the panel is let go, and shown again, the
+        // hint starts anew.
+        MainManager.Instance().SwitchLanguage();
+        Press(Upgrades, "m_continueButton");
+        Press(Play, "m_upgradeButton");
+        Assert.Equal(Menu.UpgradeScreen, Current);
+        hint = TutorialManager.Instance().GetCurrentTutorial();
+        Assert.Equal(5, hint?.GetNumber());
 
         // The first upgrade, where the hint points: bought, and the hint done and saved.
         DynamicButton first = Field<DynamicButton[]>(Upgrades, "m_upgradeButtons")[0];
@@ -373,6 +386,13 @@ public class StoreTests
         Assert.True(GameWorld.RunUntil(() => banner.IsActive, 60));
         Press(Field<SimpleButton>(banner, "m_noButton"));
 
+        // A banner whose image can't be fetched: no banner, and nothing cached.
+        server.Reply = server.Reply.Replace("promo.png", "missing.png");
+        EngineHost.SendApplicationPause(false);
+        Assert.True(Wait(() => server.Requests.Exists(r => r.Contains("missing.png")) && !Field<bool>(CrossPromoHelper.Instance(), "m_proccessingBanner")));
+        Assert.False(Field<bool>(CrossPromoHelper.Instance(), "m_hasBanner"));
+        Assert.False(File.Exists(Path.Combine(EngineHost.PersistentDataPath, "cachedbanners", "missing.png")));
+
         // Points ending in a non-zero digit: a free level, which then starts.
         server.Reply = "{\"Points\":\"1\"}";
         EngineHost.SendApplicationPause(false);
@@ -383,27 +403,66 @@ public class StoreTests
         PressLevel(14);
         Assert.Equal(Menu.None, Current);
         Assert.Contains(server.Requests, r => r.StartsWith("GET http://promo.test/img/promo.png"));
-        Assert.Contains(server.Requests, r => r.StartsWith("POST http://"));
+        // The game's own requests go over TLS, to a server whose certificate the device trusts.
+        Assert.Contains(server.Requests, r => r.StartsWith("CONNECT ") && r.Contains(":443 "));
+        Assert.DoesNotContain(server.Requests, r => r.StartsWith("POST http://"));
+        Assert.Contains(server.Requests, r => r.StartsWith("POST /"));
         // The malformed reply logged its parse error, as the game does.
         Assert.Empty(EngineHost.Exceptions);
     }
 
     // The promotion server's stand-in: a listener on 127.0.0.1 that HttpClient reaches through
-    // its proxy setting, so every request the game makes ends here. It answers "<file>.png" with
-    // a blank image and anything else with Reply; it stops itself after 40 requests or 60 s.
+    // its proxy setting, so every request the game makes ends here. A tunnel (CONNECT) to the
+    // game's server is answered over TLS with a certificate for that host, which the device is set
+    // to trust. It answers "missing.png" with 404, "<file>.png" with a blank image and anything
+    // else with Reply; it stops itself after 40 requests or 60 s.
     private sealed class PromoServer : IDisposable
     {
         private readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly CancellationTokenSource m_stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        private readonly X509Certificate2 m_certificate;
         public readonly List<string> Requests = new List<string>();
         public volatile string Reply;
 
         public PromoServer(string reply)
         {
             Reply = reply;
+            string host = new Uri((string)typeof(CrossPromoHelper).GetField("m_urlServer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Host;
+            using RSA key = RSA.Create(2048);
+            CertificateRequest request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName(host);
+            request.CertificateExtensions.Add(names.Build());
+            m_certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+            EngineHost.TrustedRoot = m_certificate;
             m_listener.Start();
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)m_listener.LocalEndpoint).Port);
             Task.Run(Serve);
+        }
+
+        // Reads a request's head and body; returns its first line, recorded.
+        private async Task<string> Read(Stream stream)
+        {
+            string head = "";
+            while (!head.EndsWith("\r\n\r\n"))
+            {
+                head += (char)stream.ReadByte();
+            }
+            int length = 0;
+            foreach (string line in head.Split("\r\n"))
+            {
+                if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                {
+                    length = int.Parse(line.Substring(15).Trim());
+                }
+            }
+            await stream.ReadExactlyAsync(new byte[length], m_stop.Token);
+            string request = head.Substring(0, head.IndexOf("\r\n"));
+            lock (Requests)
+            {
+                Requests.Add(request);
+            }
+            return request;
         }
 
         private async Task Serve()
@@ -413,30 +472,21 @@ public class StoreTests
                 for (int n = 0; n < 40; n++)
                 {
                     using TcpClient client = await m_listener.AcceptTcpClientAsync(m_stop.Token);
-                    NetworkStream stream = client.GetStream();
-                    string head = "";
-                    while (!head.EndsWith("\r\n\r\n"))
+                    Stream stream = client.GetStream();
+                    string request = await Read(stream);
+                    if (request.StartsWith("CONNECT "))
                     {
-                        head += (char)stream.ReadByte();
+                        await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"), m_stop.Token);
+                        SslStream tls = new SslStream(stream);
+                        await tls.AuthenticateAsServerAsync(m_certificate);
+                        stream = tls;
+                        request = await Read(stream);
                     }
-                    int length = 0;
-                    foreach (string line in head.Split("\r\n"))
-                    {
-                        if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
-                        {
-                            length = int.Parse(line.Substring(15).Trim());
-                        }
-                    }
-                    await stream.ReadExactlyAsync(new byte[length], m_stop.Token);
-                    string request = head.Substring(0, head.IndexOf("\r\n"));
-                    lock (Requests)
-                    {
-                        Requests.Add(request);
-                    }
-                    byte[] body = request.Contains(".png ")
-                        ? File.ReadAllBytes(Path.Combine(EngineHost.DataPath, "Resources", "Graphics", "Upgrades", "Icons_0.png"))
+                    bool missing = request.Contains("missing.png ");
+                    byte[] body = missing ? new byte[0]
+                        : request.Contains(".png ") ? File.ReadAllBytes(Path.Combine(EngineHost.DataPath, "Resources", "Graphics", "Upgrades", "Icons_0.png"))
                         : Encoding.UTF8.GetBytes(Reply);
-                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + (missing ? "404 Not Found" : "200 OK") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
                     await stream.WriteAsync(header, m_stop.Token);
                     await stream.WriteAsync(body, m_stop.Token);
                 }
@@ -456,6 +506,7 @@ public class StoreTests
             m_stop.Cancel();
             m_listener.Stop();
             HttpClient.DefaultProxy = GameWorld.Offline;
+            EngineHost.TrustedRoot = null;
         }
     }
 }

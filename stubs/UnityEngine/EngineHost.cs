@@ -19,6 +19,9 @@ namespace UnityEngine
         public static string PersistentDataPath;
         public static string TemporaryCachePath;
         public static NetworkReachability InternetReachability = NetworkReachability.NotReachable;
+        // A root the device trusts beside the system's, as a user installs one: a test's stand-in
+        // server signs with it, and sets it while it runs (as it sets HttpClient's proxy).
+        public static System.Security.Cryptography.X509Certificates.X509Certificate2 TrustedRoot;
         public static List<string> OpenedUrls = new List<string>();
         // Exceptions thrown by scripts' messages and coroutines; logged and passed over, as Unity does.
         public static List<Exception> Exceptions = new List<Exception>();

@@ -5,6 +5,8 @@ namespace UnityEngine
 {
     public static class Mathf
     {
+        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        public static float Asin(float f) { return (float)Math.Asin(f); }
         public static int Abs(int v) { return Math.Abs(v); }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }

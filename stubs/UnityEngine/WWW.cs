@@ -1,13 +1,16 @@
 // Stands in for Unity's engine type UnityEngine.WWW. file:// and jar:file://<dataPath>!/assets/<x>
 // (the APK's assets, here <dataPath>/StreamingAssets/<x>) are read at once, in the constructor;
 // http(s) goes through HttpClient (and the process's default proxy) on a background task, and
-// isDone turns true when it ends.
+// isDone turns true when it ends. https checks the server's certificate against the system's roots
+// and EngineHost.TrustedRoot.
 using System;
 using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -58,7 +61,8 @@ namespace UnityEngine
         {
             try
             {
-                using (HttpClient client = new HttpClient())
+                using (HttpClientHandler handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = Trusted })
+                using (HttpClient client = new HttpClient(handler))
                 using (HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, m_url))
                 {
                     if (postData != null)
@@ -98,6 +102,22 @@ namespace UnityEngine
                 m_error = e.Message;
             }
             m_done = true;
+        }
+
+        // A chain that only the system's roots fail is valid when EngineHost.TrustedRoot roots it.
+        private static bool Trusted(HttpRequestMessage request, X509Certificate2 certificate, X509Chain systemChain, SslPolicyErrors errors)
+        {
+            if (errors != SslPolicyErrors.RemoteCertificateChainErrors || EngineHost.TrustedRoot == null)
+            {
+                return errors == SslPolicyErrors.None;
+            }
+            using (X509Chain chain = new X509Chain())
+            {
+                chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+                chain.ChainPolicy.CustomTrustStore.Add(EngineHost.TrustedRoot);
+                chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                return chain.Build(certificate);
+            }
         }
 
         public bool isDone { get { return m_done; } }
