@@ -51,12 +51,12 @@ public class Banner
         var atlas = FrontendManager.Instance().GetFrontendAtlas();
         m_background.Init(atlas);
         m_textLabel1.Init();
-        string tmp1;
-        string tmp2;
-        Util.SplitLines(m_text, out tmp1, out tmp2);
-        m_textLabel1.SetText(tmp1);
+        string line1;
+        string line2;
+        Util.SplitLines(m_text, out line1, out line2);
+        m_textLabel1.SetText(line1);
         m_textLabel2.Init();
-        m_textLabel2.SetText(tmp2);
+        m_textLabel2.SetText(line2);
 
         //Banner logo
         var size = new Vector2(m_logoSize / Util.GetDefaultRes().x, m_logoSize / Util.GetDefaultRes().y);
