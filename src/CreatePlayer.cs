@@ -45,8 +45,8 @@ public class CreatePlayer : FrontendPanel
             m_androidListener.OnTextChangedEvent += OnTextChanged;
             m_androidListener.ShowKeyboard(m_textArea.GetText());
             
-            AndroidJavaClass _UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            m_integrationActivity = _UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            m_integrationActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             // The activity's edit box gets the full screen width, zero height and an origin one
             // screen height up.
             m_integrationActivity.Call("ShowEditBox", 0, -Screen.height, Screen.width, 0);
