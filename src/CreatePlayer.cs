@@ -294,7 +294,6 @@ public class CreatePlayer : FrontendPanel
     void OnTextChanged(string text)
     {
         string keyboardText = GetKeyboardText();
-        string txt = m_textArea.Tick(keyboardText, IsKeyboardActive());
-        SetKeyboardText(txt);
+        SetKeyboardText(m_textArea.Tick(keyboardText, IsKeyboardActive()));
     }
 }
