@@ -28,11 +28,11 @@ public class AndroidListener : MonoBehaviour
     /// The text is stored before subscribers are told, so a call to GetCurText inside a handler
     /// returns the new value.
     /// </summary>
-    public void OnTextChanged(string param)
+    public void OnTextChanged(string text)
     {
-        m_curText = param;
+        m_curText = text;
         if (OnTextChangedEvent != null)
-			OnTextChangedEvent(param);
+			OnTextChangedEvent(text);
     }
     
 
