@@ -79,8 +79,7 @@ public class AchievementMenu : FrontendPanel
             // Every row shares the same labels and bar images, so each row must set its own text
             // and values when it is drawn.
             FrontendAchivement   item = new FrontendAchivement(m_descLabel, m_progressLabel, m_barLine, m_barBackground);
-            IScrollListItem      scrollItem = item as IScrollListItem;
-            m_scrollItems.Add(scrollItem);
+            m_scrollItems.Add(item);
         }
 
         m_arrowDown.Init(atlas, source);
