@@ -320,8 +320,7 @@ public class BinaryStorage : Singleton<BinaryStorage>
 		cryptAlgorithm.IV = keyGen.GetBytes(cryptAlgorithm.BlockSize / 8);
 		
 		ICryptoTransform encryptor = cryptAlgorithm.CreateEncryptor();
-		byte[] cryptoData = encryptor.TransformFinalBlock(data, 0, data.Length);
-		return cryptoData;
+		return encryptor.TransformFinalBlock(data, 0, data.Length);
 	}
 	
 	private byte[] DecryptData(byte[] cryptoData)
@@ -339,8 +338,7 @@ public class BinaryStorage : Singleton<BinaryStorage>
 		cryptAlgorithm.IV = keyGen.GetBytes(cryptAlgorithm.BlockSize / 8);
 		
 		ICryptoTransform decryptor = cryptAlgorithm.CreateDecryptor();
-		byte[] data = decryptor.TransformFinalBlock(cryptoData, 0, cryptoData.Length);
-		return data;
+		return decryptor.TransformFinalBlock(cryptoData, 0, cryptoData.Length);
 	}
 
 	private string GetSavePath()
