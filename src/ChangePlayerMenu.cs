@@ -7,11 +7,11 @@ public class ChangePlayerMenu : FrontendPanel
     [SerializeField]
     private SimpleImage[]   m_avatars;
     [SerializeField]
-    private DynamicButton[] m_playerButtons = new DynamicButton[3];
+    private DynamicButton[] m_playerButtons = new DynamicButton[CProfile.MAX_PLAYERS];
     [SerializeField]
-    private DynamicButton[] m_deleteButtons = new DynamicButton[3];
+    private DynamicButton[] m_deleteButtons = new DynamicButton[CProfile.MAX_PLAYERS];
     [SerializeField]
-    private Rect[]          m_avatarPositions = new Rect[3];
+    private Rect[]          m_avatarPositions = new Rect[CProfile.MAX_PLAYERS];
 
     private int m_selectedPlayer;
 
@@ -19,7 +19,7 @@ public class ChangePlayerMenu : FrontendPanel
     /// Sized for three slots; Init and Draw rely on the button, delete and position arrays holding
     /// at least that many.
     /// </summary>
-    private Rect[] m_rects = new Rect[3];
+    private Rect[] m_rects = new Rect[CProfile.MAX_PLAYERS];
 
     public override void Init(TextureAtlas atlas)
     {
