@@ -63,23 +63,23 @@ public class HudManager : SingletonGameObject<HudManager>
 		m_clock.Init(m_hudAtlas);
 		m_flyingScore.Init();
 
-		TextureAtlas playMenuAtlas = FrontendManager.Instance().GetFrontendAtlas();
+		TextureAtlas frontendAtlas = FrontendManager.Instance().GetFrontendAtlas();
 
 		m_upgradeScreen.InitUpgradeMenu(FrontendManager.Instance().GetPlayMenuAtlas());
-		m_upgradeScreen.Init(playMenuAtlas);
+		m_upgradeScreen.Init(frontendAtlas);
 		m_playScreen.InitPlayTable(FrontendManager.Instance().GetPlayMenuAtlas());
-		m_playScreen.Init(playMenuAtlas);
+		m_playScreen.Init(frontendAtlas);
 
-		m_resultScreen.Init(playMenuAtlas);
-		m_pauseMenu.Init(playMenuAtlas);
-		m_helpMenu.Init(playMenuAtlas);
-		m_optionsMenu.Init(playMenuAtlas);
+		m_resultScreen.Init(frontendAtlas);
+		m_pauseMenu.Init(frontendAtlas);
+		m_helpMenu.Init(frontendAtlas);
+		m_optionsMenu.Init(frontendAtlas);
 		
-		m_layout.Init(playMenuAtlas);
+		m_layout.Init(frontendAtlas);
 
-        m_changeLanguage.Init(playMenuAtlas);
+        m_changeLanguage.Init(frontendAtlas);
 
-		m_buyMenu.Init(playMenuAtlas);
+		m_buyMenu.Init(frontendAtlas);
 	}
 	public void GraphicReset()
 	{
