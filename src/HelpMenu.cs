@@ -115,41 +115,41 @@ public class HelpMenu : FrontendPanel
         
         // Fractional rectangles are multiplied by the frame size, e.g. x 0.25 on a 400 wide frame
         // gives 100.
-        Vector2 length = new Vector2(m_list.GetFrame().width, m_list.GetFrame().height);
+        Vector2 frameSize = new Vector2(m_list.GetFrame().width, m_list.GetFrame().height);
         for (int i = 0; i < m_positions.Length; ++i)
         {
             HelpScreenItem item = null;
             HelpScreenItem.HelpItemPositions correctedPositions = new HelpScreenItem.HelpItemPositions();
             
-            correctedPositions.m_imagePosition1.x = m_positions[i].m_imagePosition1.x * length.x;
-            correctedPositions.m_imagePosition1.y = m_positions[i].m_imagePosition1.y * length.y;
-            correctedPositions.m_imagePosition1.width = m_positions[i].m_imagePosition1.width * length.x;
-            correctedPositions.m_imagePosition1.height = m_positions[i].m_imagePosition1.height * length.y;
+            correctedPositions.m_imagePosition1.x = m_positions[i].m_imagePosition1.x * frameSize.x;
+            correctedPositions.m_imagePosition1.y = m_positions[i].m_imagePosition1.y * frameSize.y;
+            correctedPositions.m_imagePosition1.width = m_positions[i].m_imagePosition1.width * frameSize.x;
+            correctedPositions.m_imagePosition1.height = m_positions[i].m_imagePosition1.height * frameSize.y;
             
-            correctedPositions.m_namePos1.x = m_positions[i].m_namePos1.x * length.x;
-            correctedPositions.m_namePos1.y = m_positions[i].m_namePos1.y * length.y;
-            correctedPositions.m_namePos1.width = m_positions[i].m_namePos1.width * length.x;
-            correctedPositions.m_namePos1.height = m_positions[i].m_namePos1.height * length.y;
+            correctedPositions.m_namePos1.x = m_positions[i].m_namePos1.x * frameSize.x;
+            correctedPositions.m_namePos1.y = m_positions[i].m_namePos1.y * frameSize.y;
+            correctedPositions.m_namePos1.width = m_positions[i].m_namePos1.width * frameSize.x;
+            correctedPositions.m_namePos1.height = m_positions[i].m_namePos1.height * frameSize.y;
             
-            correctedPositions.m_descPos1.x = m_positions[i].m_descPos1.x * length.x;
-            correctedPositions.m_descPos1.y = m_positions[i].m_descPos1.y * length.y;
-            correctedPositions.m_descPos1.width = m_positions[i].m_descPos1.width * length.x;
-            correctedPositions.m_descPos1.height = m_positions[i].m_descPos1.height * length.y;
+            correctedPositions.m_descPos1.x = m_positions[i].m_descPos1.x * frameSize.x;
+            correctedPositions.m_descPos1.y = m_positions[i].m_descPos1.y * frameSize.y;
+            correctedPositions.m_descPos1.width = m_positions[i].m_descPos1.width * frameSize.x;
+            correctedPositions.m_descPos1.height = m_positions[i].m_descPos1.height * frameSize.y;
             
-            correctedPositions.m_imagePosition2.x = m_positions[i].m_imagePosition2.x * length.x;
-            correctedPositions.m_imagePosition2.y = m_positions[i].m_imagePosition2.y * length.y;
-            correctedPositions.m_imagePosition2.width = m_positions[i].m_imagePosition2.width * length.x;
-            correctedPositions.m_imagePosition2.height = m_positions[i].m_imagePosition2.height * length.y;
+            correctedPositions.m_imagePosition2.x = m_positions[i].m_imagePosition2.x * frameSize.x;
+            correctedPositions.m_imagePosition2.y = m_positions[i].m_imagePosition2.y * frameSize.y;
+            correctedPositions.m_imagePosition2.width = m_positions[i].m_imagePosition2.width * frameSize.x;
+            correctedPositions.m_imagePosition2.height = m_positions[i].m_imagePosition2.height * frameSize.y;
             
-            correctedPositions.m_namePos2.x = m_positions[i].m_namePos2.x * length.x;
-            correctedPositions.m_namePos2.y = m_positions[i].m_namePos2.y * length.y;
-            correctedPositions.m_namePos2.width = m_positions[i].m_namePos2.width * length.x;
-            correctedPositions.m_namePos2.height = m_positions[i].m_namePos2.height * length.y;
+            correctedPositions.m_namePos2.x = m_positions[i].m_namePos2.x * frameSize.x;
+            correctedPositions.m_namePos2.y = m_positions[i].m_namePos2.y * frameSize.y;
+            correctedPositions.m_namePos2.width = m_positions[i].m_namePos2.width * frameSize.x;
+            correctedPositions.m_namePos2.height = m_positions[i].m_namePos2.height * frameSize.y;
             
-            correctedPositions.m_descPos2.x = m_positions[i].m_descPos2.x * length.x;
-            correctedPositions.m_descPos2.y = m_positions[i].m_descPos2.y * length.y;
-            correctedPositions.m_descPos2.width = m_positions[i].m_descPos2.width * length.x;
-            correctedPositions.m_descPos2.height = m_positions[i].m_descPos2.height * length.y;
+            correctedPositions.m_descPos2.x = m_positions[i].m_descPos2.x * frameSize.x;
+            correctedPositions.m_descPos2.y = m_positions[i].m_descPos2.y * frameSize.y;
+            correctedPositions.m_descPos2.width = m_positions[i].m_descPos2.width * frameSize.x;
+            correctedPositions.m_descPos2.height = m_positions[i].m_descPos2.height * frameSize.y;
             
             // The last page moves its second description further right, e.g. x 100 becomes 180.
             if (i == m_positions.Length - 1)
