@@ -199,8 +199,7 @@ public class HelpMenu : FrontendPanel
 
             item.SetText(desc1, desc2, name1, name2);
 
-            IScrollListItem scrollItem = item as IScrollListItem;
-            m_scrollItems.Add(scrollItem);
+            m_scrollItems.Add(item);
         }
 
         // Resets the back button so a press from a previous visit does not carry over.
