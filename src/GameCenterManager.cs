@@ -130,8 +130,7 @@ public class GameCenterManager : Singleton<GameCenterManager>
         m_achsToSubmit = new List<string>(20);
         for (int i = 0; i < achCount; i++)
         {
-            bool ach = achievements[i].IsAchieved();
-            if (ach)
+            if (achievements[i].IsAchieved())
             {
                 m_achsToSubmit.Add(m_achIDs[i]);
             }
