@@ -17,7 +17,7 @@ public class IngameProgressBar
 		Rect rect = this.m_mark.GetRect();
 		// The mark sits where the goal falls, assuming the star goal is the goal raised by the
 		// coefficient in percent. With a coefficient of 50, that is 1/1.5 ≈ 0.67 of the bar.
-		rect.x = this.m_bar.GetRect().x + this.m_bar.GetRect().width * (1f / (1f + (float)SingletonGameObject<GameManager>.Instance().GetStarGoalCoef() / 100f)) - rect.width / 2f;
+		rect.x = this.m_bar.GetRect().x + this.m_bar.GetRect().width * (1f / (1f + SingletonGameObject<GameManager>.Instance().GetStarGoalCoef() / 100f)) - rect.width / 2f;
 		this.m_mark.SetRect(rect);
 		Singleton<SoundManager>.Instance().RegisterSound(this.m_source, false);
 		this.m_effectAtlas.Init();
