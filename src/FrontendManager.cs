@@ -277,7 +277,7 @@ public class FrontendManager : SingletonGameObject<FrontendManager>
                 break;
             case Action.ChangePlayer:
                 // Going back from player creation unloads the cutscene that CreatePlayer loaded.
-                if (CurrentPanel == (FrontendPanel)m_createPlayer)
+                if (CurrentPanel == m_createPlayer)
                 {
                     Singleton<CutsceneManager>.Instance().UnloadCutscene(false);
                 }
@@ -357,7 +357,7 @@ public class FrontendManager : SingletonGameObject<FrontendManager>
         GUI.depth = 11;
         // Credits tint the background with a translucent gray and restore GUI.color so the panel
         // itself draws untinted.
-        if (CurrentPanel == (FrontendPanel)m_creditsMenu)
+        if (CurrentPanel == m_creditsMenu)
         {
             var savedColor = GUI.color;
             GUI.color = m_creditsBackgroundColor;
