@@ -82,7 +82,7 @@ public class GameManager : SingletonGameObject<GameManager>
 
 		// Levels 0..14 are regular levels; 15 is the location's minigame, matching
 		// MainManager.IsMiniGame.
-		if (level < 15)
+		if (level < CLevel.LevelCount)
 		{
 			// Level index is zero-based and files are two-digit and one-based, e.g. level 0 loads
 			// "Level_01" and level 14 loads "Level_15".
