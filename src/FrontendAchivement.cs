@@ -46,18 +46,18 @@ public class FrontendAchivement : IScrollListItem
 
         m_barBack.Draw();
 
-        var rrect = m_bar.GetRect();
+        var barRect = m_bar.GetRect();
         // With goal 0 the division gives infinity or NaN; Clamp01 turns infinity into 1 and NaN
         // into 0. For 3/4 the bar is 0.75 wide.
         float f = Mathf.Clamp01(m_current / (float)m_goal);
-        m_frame = new Rect(rrect.x, rrect.y, rrect.width * f, rrect.height);
+        m_frame = new Rect(barRect.x, barRect.y, barRect.width * f, barRect.height);
 
         // The group clips the bar to the filled width; the bar draws at the group origin at full
         // size, so only that share shows.
         GUI.BeginGroup(m_frame);
-        rrect.x = 0.0f;
-        rrect.y = 0.0f;
-        m_bar.Draw(rrect);
+        barRect.x = 0.0f;
+        barRect.y = 0.0f;
+        m_bar.Draw(barRect);
         GUI.EndGroup();
 
         m_progressLabel.SetText(m_current + "/" + m_goal);
