@@ -185,10 +185,10 @@ public class KitchenManager : Singleton<KitchenManager>
 		{
 			if (item.GetId() == id)
 			{
-				Preparer h = item as Preparer;
-				if (h.isEmpty)
+				Preparer preparer = item as Preparer;
+				if (preparer.isEmpty)
 				{
-					retVal = h;
+					retVal = preparer;
 					break;
 				}
 			}
@@ -205,8 +205,8 @@ public class KitchenManager : Singleton<KitchenManager>
 		{
 			if (item.GetId() == id)
 			{
-				Preparer h = item as Preparer;
-				if (!h.isEmpty)
+				Preparer preparer = item as Preparer;
+				if (!preparer.isEmpty)
 				{
 					return false;
 				}
