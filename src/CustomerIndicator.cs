@@ -58,60 +58,60 @@ public class CustomerIndicator
 	{
 		List<Customer> activeCustomers = CustomerManager.Instance().GetActiveCustomers();
 		Rect rect = default(Rect);
-		Vector2 vector = default(Vector2);
-		Color white = Color.white;
+		Vector2 orderPos = default(Vector2);
+		Color barColor = Color.white;
 		foreach (Customer customer in activeCustomers)
 		{
 			if (customer.GetState() == Customer.State.Waiting)
 			{
 				// GetPlace must be in 0-4 to index m_positions.
-				Rect rect2 = this.m_positions[customer.GetPlace()];
-				this.m_cloud.Draw(rect2);
-				float num = this.m_maxWidth * rect2.width;
+				Rect cloudRect = this.m_positions[customer.GetPlace()];
+				this.m_cloud.Draw(cloudRect);
+				float maxRowWidth = this.m_maxWidth * cloudRect.width;
 				Order[] orders = customer.GetOrders();
-				vector.Set(rect2.x + this.m_centralPont.x * rect2.width, rect2.y + this.m_centralPont.y * rect2.height);
-				float num2 = orders[0].GetObject().GetBase().GetImage().GetRect().width * orders[0].GetObject().GetHudScale();
-				float num3 = num2;
-				float num4 = this.m_offset;
+				orderPos.Set(cloudRect.x + this.m_centralPont.x * cloudRect.width, cloudRect.y + this.m_centralPont.y * cloudRect.height);
+				float orderWidth = orders[0].GetObject().GetBase().GetImage().GetRect().width * orders[0].GetObject().GetHudScale();
+				float rowWidth = orderWidth;
+				float gap = this.m_offset;
 				for (int i = 1; i < orders.Length; i++)
 				{
-					num3 += orders[i].GetObject().GetBase().GetImage().GetRect().width * orders[i].GetObject().GetHudScale();
+					rowWidth += orders[i].GetObject().GetBase().GetImage().GetRect().width * orders[i].GetObject().GetHudScale();
 				}
 				// When the scaled order images plus gaps are wider than m_maxWidth of the cloud,
 				// the gap becomes negative so the images overlap to fit. One order has no gap to
 				// shrink.
-				if (orders.Length > 1 && num3 + this.m_offset * rect2.width * (float)(orders.Length - 1) > num)
+				if (orders.Length > 1 && rowWidth + this.m_offset * cloudRect.width * (float)(orders.Length - 1) > maxRowWidth)
 				{
-					num4 = -(num3 - num) / (float)(orders.Length - 1);
-					num3 = num;
+					gap = -(rowWidth - maxRowWidth) / (float)(orders.Length - 1);
+					rowWidth = maxRowWidth;
 				}
 				else
 				{
-					num4 *= rect2.width;
-					num3 += this.m_offset * rect2.width * (float)(orders.Length - 1);
+					gap *= cloudRect.width;
+					rowWidth += this.m_offset * cloudRect.width * (float)(orders.Length - 1);
 				}
 				// Each step moves by half the previous width plus half the current width, so the
 				// images sit side by side starting from the left edge of the centred row.
-				vector.x -= (num2 + num4 + num3) / 2f;
+				orderPos.x -= (orderWidth + gap + rowWidth) / 2f;
 				for (int j = 0; j < orders.Length; j++)
 				{
-					vector.x += num2 / 2f;
-					num2 = orders[j].GetObject().GetBase().GetImage().GetRect().width * orders[j].GetObject().GetHudScale() + num4;
-					vector.x += num2 / 2f;
+					orderPos.x += orderWidth / 2f;
+					orderWidth = orders[j].GetObject().GetBase().GetImage().GetRect().width * orders[j].GetObject().GetHudScale() + gap;
+					orderPos.x += orderWidth / 2f;
 					if (!orders[j].IsSatisfied())
 					{
-						orders[j].Draw(vector);
+						orders[j].Draw(orderPos);
 					}
 				}
 				float progress = customer.GetProgress();
-				GUI.BeginGroup(rect2);
+				GUI.BeginGroup(cloudRect);
 				// The group clips the full-size bar image to the progress fraction instead of
 				// stretching it.
-				rect.Set(this.m_progressBarShadow.GetPosition().x * rect2.width, this.m_progressBarShadow.GetPosition().y * rect2.height, this.m_progressBarShadow.GetSize().x * rect2.width * customer.GetProgress(), this.m_progressBarShadow.GetSize().y * rect2.height);
+				rect.Set(this.m_progressBarShadow.GetPosition().x * cloudRect.width, this.m_progressBarShadow.GetPosition().y * cloudRect.height, this.m_progressBarShadow.GetSize().x * cloudRect.width * customer.GetProgress(), this.m_progressBarShadow.GetSize().y * cloudRect.height);
 				GUI.BeginGroup(rect);
 				rect.x = 0f;
 				rect.y = 0f;
-				rect.width = this.m_progressBarShadow.GetSize().x * rect2.width;
+				rect.width = this.m_progressBarShadow.GetSize().x * cloudRect.width;
 				this.m_progressBarShadow.Draw(rect);
 				GUI.EndGroup();
 				// Bar colour is m_color1 above 0.8. It blends from m_color2 toward m_color1 over
@@ -120,33 +120,33 @@ public class CustomerIndicator
 				// m_color1.
 				if (progress > 0.8f)
 				{
-					white = this.m_color1;
+					barColor = this.m_color1;
 				}
 				else if (progress > 0.5f)
 				{
-					white.r = (this.m_color1.r - this.m_color2.r) * (progress - 0.5f) / 0.3f + this.m_color2.r;
-					white.g = (this.m_color1.g - this.m_color2.g) * (progress - 0.5f) / 0.3f + this.m_color2.g;
-					white.b = (this.m_color1.b - this.m_color2.b) * (progress - 0.5f) / 0.3f + this.m_color2.b;
+					barColor.r = (this.m_color1.r - this.m_color2.r) * (progress - 0.5f) / 0.3f + this.m_color2.r;
+					barColor.g = (this.m_color1.g - this.m_color2.g) * (progress - 0.5f) / 0.3f + this.m_color2.g;
+					barColor.b = (this.m_color1.b - this.m_color2.b) * (progress - 0.5f) / 0.3f + this.m_color2.b;
 				}
 				else if (progress > 0.2f)
 				{
-					white.r = (this.m_color2.r - this.m_color3.r) * (progress - 0.2f) / 0.3f + this.m_color3.r;
-					white.g = (this.m_color2.g - this.m_color3.g) * (progress - 0.2f) / 0.3f + this.m_color3.g;
-					white.b = (this.m_color2.b - this.m_color3.b) * (progress - 0.2f) / 0.3f + this.m_color3.b;
+					barColor.r = (this.m_color2.r - this.m_color3.r) * (progress - 0.2f) / 0.3f + this.m_color3.r;
+					barColor.g = (this.m_color2.g - this.m_color3.g) * (progress - 0.2f) / 0.3f + this.m_color3.g;
+					barColor.b = (this.m_color2.b - this.m_color3.b) * (progress - 0.2f) / 0.3f + this.m_color3.b;
 				}
 				else
 				{
-					white.r = (this.m_color3.r - this.m_color4.r) * progress / 0.2f + this.m_color4.r;
-					white.g = (this.m_color3.g - this.m_color4.g) * progress / 0.2f + this.m_color4.g;
-					white.b = (this.m_color3.b - this.m_color4.b) * progress / 0.2f + this.m_color4.b;
+					barColor.r = (this.m_color3.r - this.m_color4.r) * progress / 0.2f + this.m_color4.r;
+					barColor.g = (this.m_color3.g - this.m_color4.g) * progress / 0.2f + this.m_color4.g;
+					barColor.b = (this.m_color3.b - this.m_color4.b) * progress / 0.2f + this.m_color4.b;
 				}
 				Color color = GUI.color;
-				GUI.color = white;
-				rect.Set(this.m_progressBar.GetPosition().x * rect2.width, this.m_progressBar.GetPosition().y * rect2.height, this.m_progressBar.GetSize().x * rect2.width * customer.GetProgress(), this.m_progressBar.GetSize().y * rect2.height);
+				GUI.color = barColor;
+				rect.Set(this.m_progressBar.GetPosition().x * cloudRect.width, this.m_progressBar.GetPosition().y * cloudRect.height, this.m_progressBar.GetSize().x * cloudRect.width * customer.GetProgress(), this.m_progressBar.GetSize().y * cloudRect.height);
 				GUI.BeginGroup(rect);
 				rect.x = 0f;
 				rect.y = 0f;
-				rect.width = this.m_progressBar.GetSize().x * rect2.width;
+				rect.width = this.m_progressBar.GetSize().x * cloudRect.width;
 				this.m_progressBar.Draw(rect);
 				GUI.color = color;
 				GUI.EndGroup();
