@@ -12,11 +12,11 @@ public class Firework
 	{
 		this.m_animationAtlas.Init();
 		this.m_animations = new List<HudAnimation>(this.m_positions.Length);
-		foreach (Vector2 vector in this.m_positions)
+		foreach (Vector2 position in this.m_positions)
 		{
 			HudAnimation hudAnimation = new HudAnimation(this.m_animation);
 			hudAnimation.Init(this.m_animationAtlas);
-			Rect rect = Util.ConvertToScreen(vector, Vector2.zero);
+			Rect rect = Util.ConvertToScreen(position, Vector2.zero);
 			rect.width = hudAnimation.GetRect().width;
 			rect.height = hudAnimation.GetRect().height;
 			hudAnimation.SetRect(rect);
