@@ -43,9 +43,9 @@ public class FontManager : SingletonGameObject<FontManager>
 	#region Methods
     public Font GetFont(int size)
     {
-        int reswidth = Screen.height;
+        int resHeight = Screen.height;
     
-        if (reswidth != Util.GetDefaultRes().y)
+        if (resHeight != Util.GetDefaultRes().y)
         {
             // The requested size scales with screen height against the default resolution. For
             // example, 20 at 1536 versus 768 becomes 40.
