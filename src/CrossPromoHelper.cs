@@ -121,12 +121,12 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
             if (!SingletonGameObject<SystemMessageManager>.Instance().IsActive() && 
                     SingletonGameObject<FrontendManager>.Instance().CurrentMenu == FrontendManager.Menu.MainMenu)
             {
-                int num = m_coins;
-                SingletonGameObject<SystemMessageManager>.Instance().ShowMessage(SystemMessageManager.Type.gotCoins, num.ToString());
-                SingletonGameObject<Profile>.Instance().Players().AddMoney(num);
+                int coins = m_coins;
+                SingletonGameObject<SystemMessageManager>.Instance().ShowMessage(SystemMessageManager.Type.gotCoins, coins.ToString());
+                SingletonGameObject<Profile>.Instance().Players().AddMoney(coins);
                 m_hasCoins = false;
                 m_coins = 0;
-                SendApprovePoints(num);
+                SendApprovePoints(coins);
             }
         }
     }
