@@ -83,7 +83,7 @@ public class CutsceneManager : Singleton<CutsceneManager>
             int location = MainManager.Instance().GetCurrentLocation();
             // A location's cutscene plays only if level location * 15 has not been played yet. For
             // example, location 2 checks level 30.
-            if (location > 0 && !Profile.Instance().Progress().IsLevelPlayed(location * 15))
+            if (location > 0 && !Profile.Instance().Progress().IsLevelPlayed(location * CLevel.LevelCount))
             {
                 LoadScene(MainManager.Instance().GetCurrentLocation());
             }
