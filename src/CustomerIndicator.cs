@@ -47,8 +47,7 @@ public class CustomerIndicator
 			{
 				if (!order.IsSatisfied())
 				{
-					BaseObject @object = order.GetObject();
-					@object.GetBase().GetImage().RecalcRect();
+					order.GetObject().GetBase().GetImage().RecalcRect();
 				}
 			}
 		}
@@ -80,15 +79,15 @@ public class CustomerIndicator
 				// When the scaled order images plus gaps are wider than m_maxWidth of the cloud,
 				// the gap becomes negative so the images overlap to fit. One order has no gap to
 				// shrink.
-				if (orders.Length > 1 && rowWidth + this.m_offset * cloudRect.width * (float)(orders.Length - 1) > maxRowWidth)
+				if (orders.Length > 1 && rowWidth + this.m_offset * cloudRect.width * (orders.Length - 1) > maxRowWidth)
 				{
-					gap = -(rowWidth - maxRowWidth) / (float)(orders.Length - 1);
+					gap = -(rowWidth - maxRowWidth) / (orders.Length - 1);
 					rowWidth = maxRowWidth;
 				}
 				else
 				{
 					gap *= cloudRect.width;
-					rowWidth += this.m_offset * cloudRect.width * (float)(orders.Length - 1);
+					rowWidth += this.m_offset * cloudRect.width * (orders.Length - 1);
 				}
 				// Each step moves by half the previous width plus half the current width, so the
 				// images sit side by side starting from the left edge of the centred row.
