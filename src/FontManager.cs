@@ -49,7 +49,7 @@ public class FontManager : SingletonGameObject<FontManager>
         {
             // The requested size scales with screen height against the default resolution. For
             // example, 20 at 1536 versus 768 becomes 40.
-            size = Mathf.FloorToInt(size * ((float)Screen.height / Util.GetDefaultRes().y));
+            size = Mathf.FloorToInt(size * (Screen.height / Util.GetDefaultRes().y));
         }
 
         // If no listed size is at most the scaled size, 9 is used.
