@@ -103,8 +103,7 @@ public class CrossPromoHelper : SingletonGameObject<CrossPromoHelper>
             AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             
-            string retval = cls_Unity.CallStatic<string>("GetID", obj_Activity);
-            odin = retval;
+            odin = cls_Unity.CallStatic<string>("GetID", obj_Activity);
         }
         catch (System.Exception e)
         {
