@@ -96,12 +96,12 @@ public class PlayMenu : FrontendPanel
                 // The statistic is a bitmask with one bit per location, bit n set once that
                 // location's minigame has been played.
                 int mask = SingletonGameObject<Profile>.Instance().ProfStatistics().GetStatistics()[Statistics.Key.st_minigames_played];
-                int num = currentLevel / 15 - 1;
-                mask &= 1 << num;
+                int location = currentLevel / 15 - 1;
+                mask &= 1 << location;
                 if (mask == 0)
                 {
-                    m_curTable = num;
-                    SingletonGameObject<MainManager>.Instance().SetCurrentLocation(num);
+                    m_curTable = location;
+                    SingletonGameObject<MainManager>.Instance().SetCurrentLocation(location);
                     // Level index 15 stands for the location's bonus minigame rather than a normal
                     // level (normal levels are 0..14).
                     SingletonGameObject<MainManager>.Instance().SetCurrentLevel(15);
@@ -125,18 +125,18 @@ public class PlayMenu : FrontendPanel
 
     private void ResetTable()
     {
-        int num = 0;
+        int lastUnlockedSlot = 0;
         m_inactiveGrid = new List<ButtonArea>(18);
         int currentLevel = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(false);
-        // num is the highest unlocked slot on this page: the current level's slot on its own page,
+        // lastUnlockedSlot is the highest unlocked slot on this page: the current level's slot on its own page,
         // all 15 slots (0..14) on earlier pages, and only slot 0 on later pages.
         if (m_curTable == currentLevel / 15)
         {
-            num = currentLevel % 15;
+            lastUnlockedSlot = currentLevel % 15;
         }
         else if (m_curTable < currentLevel / 15)
         {
-            num = 14;
+            lastUnlockedSlot = 14;
         }
         Rect rect = Util.ConvertToScreen(new Vector2(m_tablePosition.x, m_tablePosition.y), new Vector2(m_tablePosition.width, m_tablePosition.height));
         // Each cell is a fifth of the table width and a third of its height, minus a margin of
@@ -144,7 +144,7 @@ public class PlayMenu : FrontendPanel
         // by Screen.width/height.
         float width = rect.width / 5f - m_distance.x * 2f * (float)Screen.width;
         float height = rect.height / 3f - m_distance.y * 2f * (float)Screen.height;
-        int num2 = 0;
+        int slot = 0;
         m_grid = new List<ButtonArea>(15);
         Rect areaRect = new Rect(0f, 0f, width, height);
         for (int i = 0; i < 3; i++)
@@ -155,10 +155,10 @@ public class PlayMenu : FrontendPanel
                 // preceding column or row.
                 areaRect.x = rect.x + (float)j * width + ((float)j * m_distance.x * 2f + m_distance.x) * (float)Screen.width;
                 areaRect.y = rect.y + (float)i * height + ((float)i * m_distance.y * 2f + m_distance.y) * (float)Screen.height;
-                m_tableGrid[num2] = areaRect;
-                // Post-increment compares the slot index before advancing, so slots 0..num get a
+                m_tableGrid[slot] = areaRect;
+                // Post-increment compares the slot index before advancing, so slots 0..lastUnlockedSlot get a
                 // clickable area.
-                if (num2++ <= num)
+                if (slot++ <= lastUnlockedSlot)
                 {
                     ButtonArea buttonArea = new ButtonArea();
                     buttonArea.SetAreaRect(areaRect);
@@ -166,27 +166,27 @@ public class PlayMenu : FrontendPanel
                 }
             }
         }
-        bool flag = m_activeButtons != null;
-        if (flag)
+        bool reuseButtons = m_activeButtons != null;
+        if (reuseButtons)
         {
             // Existing buttons are reused only when more than four exist; otherwise the list is
             // rebuilt from scratch.
-            flag &= m_activeButtons.Count > 4;
+            reuseButtons &= m_activeButtons.Count > 4;
         }
-        if (flag)
+        if (reuseButtons)
         {
-            int num3 = 0;
-            DynamicButton[] array = m_activeButtons.ToArray();
+            int nextOldButton = 0;
+            DynamicButton[] oldButtons = m_activeButtons.ToArray();
             m_activeButtons.Clear();
             for (int k = 0; k < m_tableGrid.Length; k++)
             {
-                if (k <= num)
+                if (k <= lastUnlockedSlot)
                 {
                     DynamicButton dynamicButton;
-                    if (num3 < array.Length)
+                    if (nextOldButton < oldButtons.Length)
                     {
-                        dynamicButton = array[num3];
-                        num3++;
+                        dynamicButton = oldButtons[nextOldButton];
+                        nextOldButton++;
                     }
                     else
                     {
@@ -201,9 +201,9 @@ public class PlayMenu : FrontendPanel
                 }
                 else
                 {
-                    ButtonArea buttonArea2 = new ButtonArea();
-                    buttonArea2.SetAreaRect(m_tableGrid[k]);
-                    m_inactiveGrid.Add(buttonArea2);
+                    ButtonArea buttonArea = new ButtonArea();
+                    buttonArea.SetAreaRect(m_tableGrid[k]);
+                    m_inactiveGrid.Add(buttonArea);
                 }
             }
         }
@@ -215,25 +215,25 @@ public class PlayMenu : FrontendPanel
             }
             else
             {
-                m_activeButtons = new List<DynamicButton>(num + 1);
+                m_activeButtons = new List<DynamicButton>(lastUnlockedSlot + 1);
             }
             for (int l = 0; l < m_tableGrid.Length; l++)
             {
-                if (l <= num)
+                if (l <= lastUnlockedSlot)
                 {
-                    DynamicButton dynamicButton2 = new DynamicButton();
-                    dynamicButton2.SetRect(m_tableGrid[l]);
-                    dynamicButton2.SetNormalLabel(m_table[m_curTable].GetActiveLabel());
-                    dynamicButton2.SetActiveLabel(m_table[m_curTable].GetActiveLabel());
-                    dynamicButton2.SetType(true);
-                    dynamicButton2.SetSounds(m_hoverSound, m_clickSound, SingletonGameObject<FrontendManager>.Instance().GetFrontendEffectSource());
-                    m_activeButtons.Add(dynamicButton2);
+                    DynamicButton dynamicButton = new DynamicButton();
+                    dynamicButton.SetRect(m_tableGrid[l]);
+                    dynamicButton.SetNormalLabel(m_table[m_curTable].GetActiveLabel());
+                    dynamicButton.SetActiveLabel(m_table[m_curTable].GetActiveLabel());
+                    dynamicButton.SetType(true);
+                    dynamicButton.SetSounds(m_hoverSound, m_clickSound, SingletonGameObject<FrontendManager>.Instance().GetFrontendEffectSource());
+                    m_activeButtons.Add(dynamicButton);
                 }
                 else
                 {
-                    ButtonArea buttonArea3 = new ButtonArea();
-                    buttonArea3.SetAreaRect(m_tableGrid[l]);
-                    m_inactiveGrid.Add(buttonArea3);
+                    ButtonArea buttonArea = new ButtonArea();
+                    buttonArea.SetAreaRect(m_tableGrid[l]);
+                    m_inactiveGrid.Add(buttonArea);
                 }
             }
         }
@@ -243,9 +243,9 @@ public class PlayMenu : FrontendPanel
         {
             if (m * 15 > currentLevel)
             {
-                ButtonArea buttonArea4 = new ButtonArea();
-                buttonArea4.SetAreaRect(m_table[m].GetButtonPosition());
-                m_inactiveGrid.Add(buttonArea4);
+                ButtonArea buttonArea = new ButtonArea();
+                buttonArea.SetAreaRect(m_table[m].GetButtonPosition());
+                m_inactiveGrid.Add(buttonArea);
             }
         }
         // The minigame counts as unlocked once progress has moved past this location or all levels
@@ -281,11 +281,11 @@ public class PlayMenu : FrontendPanel
         int currentLevel = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(true);
         // Other location tabs are drawn first, in reverse order, so the selected tab is drawn last
         // and appears on top.
-        for (int num = m_table.Length - 1; num >= 0; num--)
+        for (int location = m_table.Length - 1; location >= 0; location--)
         {
-            if (m_curTable != num)
+            if (m_curTable != location)
             {
-                m_table[num].Draw(num * 15 <= currentLevel, false);
+                m_table[location].Draw(location * 15 <= currentLevel, false);
             }
         }
         m_table[m_curTable].Draw(true, true);
@@ -293,7 +293,7 @@ public class PlayMenu : FrontendPanel
         m_upgradeButton.Draw();
         m_playButton.Draw();
         int currentLocation = SingletonGameObject<MainManager>.Instance().GetCurrentLocation();
-        int currentLevel2 = SingletonGameObject<MainManager>.Instance().GetCurrentLevel();
+        int selectedLevel = SingletonGameObject<MainManager>.Instance().GetCurrentLevel();
         SimpleImage simpleImage = null;
         for (int i = 0; i < m_tableGrid.Length; i++)
         {
@@ -318,7 +318,7 @@ public class PlayMenu : FrontendPanel
                 m_activeButtons[i].SetText((i + 1).ToString());
                 m_activeButtons[i].Draw();
                 // The frame marks the selected level only on the page of the selected location.
-                if (i == currentLevel2 && m_curTable == currentLocation)
+                if (i == selectedLevel && m_curTable == currentLocation)
                 {
                     m_currentLevelFrame.Draw(m_tableGrid[i], 0f, m_activeButtons[i].GetCurrentScale(), m_activeButtons[i].GetCentralPoint(), 1f);
                 }
@@ -346,7 +346,7 @@ public class PlayMenu : FrontendPanel
                 m_inactiveButton.Draw();
             }
         }
-        if (currentLocation == m_curTable && currentLevel2 == 15)
+        if (currentLocation == m_curTable && selectedLevel == 15)
         {
             m_table[m_curTable].GetActiveMinigameButton().Draw();
         }
@@ -374,24 +374,24 @@ public class PlayMenu : FrontendPanel
         {
             activeButton.Tick(delta);
         }
-        int currentLevel2 = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(false);
+        int reachedLevel = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(false);
         for (int i = 0; i < m_table.Length; i++)
         {
             // Switching location applies only to unlocked tabs (first level reached) and only when
             // a different tab is pressed.
-            if (m_table[i].Tick(delta, i * 15 <= currentLevel2) && i != m_curTable)
+            if (m_table[i].Tick(delta, i * 15 <= reachedLevel) && i != m_curTable)
             {
                 m_curTable = i;
                 SingletonGameObject<MainManager>.Instance().SetCurrentLocation(i);
                 // Past this location entirely, the last normal level (14) is selected; otherwise
                 // the level within it.
-                if (currentLevel2 >= (i + 1) * 15)
+                if (reachedLevel >= (i + 1) * 15)
                 {
                     SingletonGameObject<MainManager>.Instance().SetCurrentLevel(14);
                 }
                 else
                 {
-                    SingletonGameObject<MainManager>.Instance().SetCurrentLevel(currentLevel2 % 15);
+                    SingletonGameObject<MainManager>.Instance().SetCurrentLevel(reachedLevel % 15);
                 }
                 // ResetTable rebuilds m_grid and m_inactiveGrid, so the loops below already use
                 // the new page.
@@ -412,7 +412,7 @@ public class PlayMenu : FrontendPanel
             if (m_grid[j].GetState() == ButtonArea.State.Pressed)
             {
                 // The grid index equals the level slot within the current location, since m_grid
-                // holds slots 0..num in order.
+                // holds slots 0..lastUnlockedSlot in order.
                 SingletonGameObject<MainManager>.Instance().SetCurrentLevel(j);
                 // Play is refused (Default returned) when the level is not available, with the
                 // selection already changed.
@@ -435,10 +435,10 @@ public class PlayMenu : FrontendPanel
         }
         else if (m_table[m_curTable].GetMinigameButton().Tick(delta))
         {
-            int currentLevel3 = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(true);
+            int realLevel = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(true);
             // Same unlock rule as in ResetTable; a locked minigame press does nothing here, its
             // sound being set up there.
-            if (currentLevel3 / 15 > m_curTable || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
+            if (realLevel / 15 > m_curTable || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
             {
                 SingletonGameObject<MainManager>.Instance().SetCurrentLevel(15);
                 return FrontendManager.Action.StartGame;
