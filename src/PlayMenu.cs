@@ -142,8 +142,8 @@ public class PlayMenu : FrontendPanel
         // Each cell is a fifth of the table width and a third of its height, minus a margin of
         // m_distance on both sides; m_distance is a fraction of the screen size, so it is scaled
         // by Screen.width/height.
-        float width = rect.width / 5f - m_distance.x * 2f * (float)Screen.width;
-        float height = rect.height / 3f - m_distance.y * 2f * (float)Screen.height;
+        float width = rect.width / 5f - m_distance.x * 2f * Screen.width;
+        float height = rect.height / 3f - m_distance.y * 2f * Screen.height;
         int slot = 0;
         m_grid = new List<ButtonArea>(15);
         Rect areaRect = new Rect(0f, 0f, width, height);
@@ -153,8 +153,8 @@ public class PlayMenu : FrontendPanel
             {
                 // Cells are offset by one margin from the table edge plus two margins for each
                 // preceding column or row.
-                areaRect.x = rect.x + (float)j * width + ((float)j * m_distance.x * 2f + m_distance.x) * (float)Screen.width;
-                areaRect.y = rect.y + (float)i * height + ((float)i * m_distance.y * 2f + m_distance.y) * (float)Screen.height;
+                areaRect.x = rect.x + j * width + (j * m_distance.x * 2f + m_distance.x) * Screen.width;
+                areaRect.y = rect.y + i * height + (i * m_distance.y * 2f + m_distance.y) * Screen.height;
                 m_tableGrid[slot] = areaRect;
                 // Post-increment compares the slot index before advancing, so slots 0..lastUnlockedSlot get a
                 // clickable area.
