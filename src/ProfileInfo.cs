@@ -423,24 +423,24 @@ public class ProfileUpgrades : IStorable
     /// <summary>
     /// Changes memory only. Save must be called for the value to persist.
     /// </summary>
-    public void SetGrade(int loc, int num, int grade)
+    public void SetGrade(int loc, int item, int grade)
     {
-        m_locationUpgrades[loc, num] = grade;
+        m_locationUpgrades[loc, item] = grade;
     }
 
-    public int GetGrade(int loc, int num)
+    public int GetGrade(int loc, int item)
     {
-        return m_locationUpgrades[loc, num];
+        return m_locationUpgrades[loc, item];
     }
 
-    public void SetKitchenUpgrade(int num, bool got)
+    public void SetKitchenUpgrade(int upgrade, bool got)
     {
-        m_kitchenUpgrades[num] = got;
+        m_kitchenUpgrades[upgrade] = got;
     }
 
-    public bool GetKitchenUpgrade(int num)
+    public bool GetKitchenUpgrade(int upgrade)
     {
-        return m_kitchenUpgrades[num];
+        return m_kitchenUpgrades[upgrade];
     }
 
 }
