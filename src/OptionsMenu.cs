@@ -57,8 +57,7 @@ public class OptionsMenu : FrontendPanel
 
         m_languageButton.Init(atlas, effectSource);
 
-        TextHelper.LocsConfig lc = Singleton<TextHelper>.Instance().GetLocsConfig();
-        if (lc == TextHelper.LocsConfig.LC_One)
+        if (Singleton<TextHelper>.Instance().GetLocsConfig() == TextHelper.LocsConfig.LC_One)
         {
             // The language button is hidden when only one localization is configured.
             m_languageButton.SetVisible(false);

@@ -267,8 +267,7 @@ public class PlayMenu : FrontendPanel
         m_currentLevelFrame.Init(atlas);
         m_starIcon.Init(atlas);
         m_relaxedIcon.Init(atlas);
-        PlayTable[] table = m_table;
-        foreach (PlayTable playTable in table)
+        foreach (PlayTable playTable in m_table)
         {
             playTable.Init(atlas);
         }

@@ -60,8 +60,7 @@ public class ResolutionHelper : MonoBehaviour
 	{
         Singleton<CutsceneManager>.Instance().Resume();
         m_showBlackScreen = false;
-        MainManager mainManager = SingletonGameObject<MainManager>.Instance();
-        mainManager.GraphicReset();
+        SingletonGameObject<MainManager>.Instance().GraphicReset();
 	}
 
 	private static void PostRenderRePosition()

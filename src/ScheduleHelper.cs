@@ -77,8 +77,7 @@ public class ScheduleHelper : SingletonGameObject<ScheduleHelper>
 
 	public void ScheduleAction(Action act, float timeout)
 	{
-		Plan plan = new Plan(act, Time.realtimeSinceStartup + timeout);
-		m_taskList.Add(plan);
+		m_taskList.Add(new Plan(act, Time.realtimeSinceStartup + timeout));
 	}
 
 	public void RemoveAction(Action act)
