@@ -58,7 +58,7 @@ public class MainManager : SingletonGameObject<MainManager>
 	public int GetRealLevel()
 	{
 	    // Each location has 15 numbered slots, e.g. location 2 and level 3 gives 2 * 15 + 3 = 33.
-	    return m_curLevel + m_currentLocation * 15;
+	    return m_curLevel + m_currentLocation * CLevel.LevelCount;
 	}
 
 	public void SetCurrentLevel(int level)

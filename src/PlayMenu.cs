@@ -46,9 +46,9 @@ public class PlayMenu : FrontendPanel
 
     private ButtonWithText m_inactiveButton = new ButtonWithText();
 
-    private Rect[] m_tableGrid = new Rect[15];
+    private Rect[] m_tableGrid = new Rect[CLevel.LevelCount];
 
-    private List<ButtonArea> m_grid = new List<ButtonArea>(15);
+    private List<ButtonArea> m_grid = new List<ButtonArea>(CLevel.LevelCount);
 
     private List<DynamicButton> m_activeButtons;
 
@@ -85,18 +85,18 @@ public class PlayMenu : FrontendPanel
             // A level that is an exact multiple of 15 (other than 0) means the previous location's
             // last level was just finished; e.g. 30 points to location 1 unless its minigame bit
             // is already set. Level 0 falls through to location 0, level 0.
-            if (currentLevel % 15 != 0 || currentLevel == 0)
+            if (currentLevel % CLevel.LevelCount != 0 || currentLevel == 0)
             {
-                m_curTable = currentLevel / 15;
+                m_curTable = currentLevel / CLevel.LevelCount;
                 SingletonGameObject<MainManager>.Instance().SetCurrentLocation(m_curTable);
-                SingletonGameObject<MainManager>.Instance().SetCurrentLevel(currentLevel % 15);
+                SingletonGameObject<MainManager>.Instance().SetCurrentLevel(currentLevel % CLevel.LevelCount);
             }
             else
             {
                 // The statistic is a bitmask with one bit per location, bit n set once that
                 // location's minigame has been played.
                 int mask = SingletonGameObject<Profile>.Instance().ProfStatistics().GetStatistics()[Statistics.Key.st_minigames_played];
-                int location = currentLevel / 15 - 1;
+                int location = currentLevel / CLevel.LevelCount - 1;
                 mask &= 1 << location;
                 if (mask == 0)
                 {
@@ -108,9 +108,9 @@ public class PlayMenu : FrontendPanel
                 }
                 else
                 {
-                    m_curTable = currentLevel / 15;
+                    m_curTable = currentLevel / CLevel.LevelCount;
                     SingletonGameObject<MainManager>.Instance().SetCurrentLocation(m_curTable);
-                    SingletonGameObject<MainManager>.Instance().SetCurrentLevel(currentLevel % 15);
+                    SingletonGameObject<MainManager>.Instance().SetCurrentLevel(currentLevel % CLevel.LevelCount);
                 }
             }
         }
@@ -130,11 +130,11 @@ public class PlayMenu : FrontendPanel
         int currentLevel = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(false);
         // lastUnlockedSlot is the highest unlocked slot on this page: the current level's slot on its own page,
         // all 15 slots (0..14) on earlier pages, and only slot 0 on later pages.
-        if (m_curTable == currentLevel / 15)
+        if (m_curTable == currentLevel / CLevel.LevelCount)
         {
-            lastUnlockedSlot = currentLevel % 15;
+            lastUnlockedSlot = currentLevel % CLevel.LevelCount;
         }
-        else if (m_curTable < currentLevel / 15)
+        else if (m_curTable < currentLevel / CLevel.LevelCount)
         {
             lastUnlockedSlot = 14;
         }
@@ -145,7 +145,7 @@ public class PlayMenu : FrontendPanel
         float width = rect.width / 5f - m_distance.x * 2f * Screen.width;
         float height = rect.height / 3f - m_distance.y * 2f * Screen.height;
         int slot = 0;
-        m_grid = new List<ButtonArea>(15);
+        m_grid = new List<ButtonArea>(CLevel.LevelCount);
         Rect areaRect = new Rect(0f, 0f, width, height);
         for (int i = 0; i < 3; i++)
         {
@@ -241,7 +241,7 @@ public class PlayMenu : FrontendPanel
         // play the locked sound when pressed.
         for (int m = 0; m < m_table.Length; m++)
         {
-            if (m * 15 > currentLevel)
+            if (m * CLevel.LevelCount > currentLevel)
             {
                 ButtonArea buttonArea = new ButtonArea();
                 buttonArea.SetAreaRect(m_table[m].GetButtonPosition());
@@ -250,7 +250,7 @@ public class PlayMenu : FrontendPanel
         }
         // The minigame counts as unlocked once progress has moved past this location or all levels
         // are done; otherwise its click plays the locked sound.
-        if (SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(true) / 15 > m_curTable || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
+        if (SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(true) / CLevel.LevelCount > m_curTable || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
         {
             m_table[m_curTable].GetMinigameButton().SetSounds(m_hoverSound, m_clickSound, SingletonGameObject<FrontendManager>.Instance().GetFrontendEffectSource());
         }
@@ -284,7 +284,7 @@ public class PlayMenu : FrontendPanel
         {
             if (m_curTable != location)
             {
-                m_table[location].Draw(location * 15 <= currentLevel, false);
+                m_table[location].Draw(location * CLevel.LevelCount <= currentLevel, false);
             }
         }
         m_table[m_curTable].Draw(true, true);
@@ -298,9 +298,9 @@ public class PlayMenu : FrontendPanel
         {
             // Slots up to the overall progress level are drawn as active; for the current (not yet
             // finished) level the inactive image is used unless all levels are completed.
-            if (i + m_curTable * 15 <= currentLevel)
+            if (i + m_curTable * CLevel.LevelCount <= currentLevel)
             {
-                if (currentLevel != i + m_curTable * 15 || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
+                if (currentLevel != i + m_curTable * CLevel.LevelCount || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
                 {
                     simpleImage = m_table[m_curTable].GetButtonImage();
                 }
@@ -323,11 +323,11 @@ public class PlayMenu : FrontendPanel
                 }
                 // Star takes priority; the relaxed icon shows only when the level was not
                 // completed with a star.
-                if (SingletonGameObject<Profile>.Instance().Progress().IsComplitedWithStar(i + m_curTable * 15))
+                if (SingletonGameObject<Profile>.Instance().Progress().IsComplitedWithStar(i + m_curTable * CLevel.LevelCount))
                 {
                     m_starIcon.Draw(m_tableGrid[i], 0f, m_activeButtons[i].GetCurrentScale(), m_activeButtons[i].GetCentralPoint(), 1f);
                 }
-                else if (SingletonGameObject<Profile>.Instance().Progress().IsComplitedInRelaxedMode(i + m_curTable * 15))
+                else if (SingletonGameObject<Profile>.Instance().Progress().IsComplitedInRelaxedMode(i + m_curTable * CLevel.LevelCount))
                 {
                     m_relaxedIcon.Draw(m_tableGrid[i], 0f, m_activeButtons[i].GetCurrentScale(), m_activeButtons[i].GetCentralPoint(), 1f);
                 }
@@ -378,19 +378,19 @@ public class PlayMenu : FrontendPanel
         {
             // Switching location applies only to unlocked tabs (first level reached) and only when
             // a different tab is pressed.
-            if (m_table[i].Tick(delta, i * 15 <= reachedLevel) && i != m_curTable)
+            if (m_table[i].Tick(delta, i * CLevel.LevelCount <= reachedLevel) && i != m_curTable)
             {
                 m_curTable = i;
                 SingletonGameObject<MainManager>.Instance().SetCurrentLocation(i);
                 // Past this location entirely, the last normal level (14) is selected; otherwise
                 // the level within it.
-                if (reachedLevel >= (i + 1) * 15)
+                if (reachedLevel >= (i + 1) * CLevel.LevelCount)
                 {
                     SingletonGameObject<MainManager>.Instance().SetCurrentLevel(14);
                 }
                 else
                 {
-                    SingletonGameObject<MainManager>.Instance().SetCurrentLevel(reachedLevel % 15);
+                    SingletonGameObject<MainManager>.Instance().SetCurrentLevel(reachedLevel % CLevel.LevelCount);
                 }
                 // ResetTable rebuilds m_grid and m_inactiveGrid, so the loops below already use
                 // the new page.
@@ -437,7 +437,7 @@ public class PlayMenu : FrontendPanel
             int realLevel = SingletonGameObject<Profile>.Instance().Progress().GetCurrentLevel(true);
             // Same unlock rule as in ResetTable; a locked minigame press does nothing here, its
             // sound being set up there.
-            if (realLevel / 15 > m_curTable || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
+            if (realLevel / CLevel.LevelCount > m_curTable || SingletonGameObject<Profile>.Instance().Progress().IsLevelsCompleted())
             {
                 SingletonGameObject<MainManager>.Instance().SetCurrentLevel(15);
                 return FrontendManager.Action.StartGame;
