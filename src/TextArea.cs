@@ -33,14 +33,14 @@ public class TextArea
 			if (this.m_showCursor)
 			{
 				Rect rect = this.m_cursor.GetRect();
-				Vector2 vector = this.m_textLabel.CalcSize(this.m_content);
+				Vector2 textSize = this.m_textLabel.CalcSize(this.m_content);
 				// Measures the text before the cursor to get the cursor x offset, then restores
 				// the full text on the label.
 				this.m_textLabel.SetText(this.m_text.Substring(0, this.m_cursorPos));
-				Vector2 vector2 = this.m_textLabel.CalcSize(this.m_content);
+				Vector2 prefixSize = this.m_textLabel.CalcSize(this.m_content);
 				this.m_textLabel.SetText(this.m_text);
 				// Assumes the text is centred horizontally in the rect.
-				rect.x = this.m_rect.x + (this.m_rect.width - vector.x) / 2f + vector2.x;
+				rect.x = this.m_rect.x + (this.m_rect.width - textSize.x) / 2f + prefixSize.x;
 				rect.y += this.m_rect.y + 0.024f * (float)Screen.height;
 				this.m_cursor.Draw(rect);
 			}
@@ -80,16 +80,16 @@ public class TextArea
 				position.y = (float)Screen.height - position.y;
 				if (this.m_rect.Contains(position))
 				{
-					Vector2 vector = this.m_textLabel.CalcSize(this.m_content);
-					float num = this.m_rect.x + (this.m_rect.width - vector.x) / 2f;
-					Rect rect = new Rect(num, this.m_rect.y, vector.x, this.m_rect.height);
+					Vector2 textSize = this.m_textLabel.CalcSize(this.m_content);
+					float textLeft = this.m_rect.x + (this.m_rect.width - textSize.x) / 2f;
+					Rect rect = new Rect(textLeft, this.m_rect.y, textSize.x, this.m_rect.height);
 					if (rect.Contains(position))
 					{
 						// Picks the character by proportion of the text width, so it is exact only
 						// for evenly wide characters.
-						this.m_cursorPos = Mathf.FloorToInt((position.x - num) / vector.x * (float)this.m_text.Length);
+						this.m_cursorPos = Mathf.FloorToInt((position.x - textLeft) / textSize.x * (float)this.m_text.Length);
 					}
-					else if (position.x < num)
+					else if (position.x < textLeft)
 					{
 						this.m_cursorPos = 0;
 					}
@@ -112,20 +112,20 @@ public class TextArea
 				// The keyboard string is treated as append or delete at its end. A positive diff
 				// inserts the new tail at the cursor, and a negative diff deletes that many
 				// characters before the cursor.
-				int num2 = text.Length - this.m_prevKeyboardText.Length;
-				if (num2 > 0)
+				int lengthDiff = text.Length - this.m_prevKeyboardText.Length;
+				if (lengthDiff > 0)
 				{
-					this.m_text = this.m_text.Substring(0, this.m_cursorPos) + text.Substring(this.m_prevKeyboardText.Length, num2) + this.m_text.Substring(this.m_cursorPos, this.m_text.Length - this.m_cursorPos);
+					this.m_text = this.m_text.Substring(0, this.m_cursorPos) + text.Substring(this.m_prevKeyboardText.Length, lengthDiff) + this.m_text.Substring(this.m_cursorPos, this.m_text.Length - this.m_cursorPos);
 				}
-				else if (Mathf.Abs(num2) >= this.m_cursorPos)
+				else if (Mathf.Abs(lengthDiff) >= this.m_cursorPos)
 				{
 					this.m_text = this.m_text.Substring(this.m_cursorPos, this.m_text.Length - this.m_cursorPos);
 				}
 				else
 				{
-					this.m_text = this.m_text.Substring(0, this.m_cursorPos + num2) + this.m_text.Substring(this.m_cursorPos, this.m_text.Length - this.m_cursorPos);
+					this.m_text = this.m_text.Substring(0, this.m_cursorPos + lengthDiff) + this.m_text.Substring(this.m_cursorPos, this.m_text.Length - this.m_cursorPos);
 				}
-				this.m_cursorPos = Mathf.Clamp(this.m_cursorPos + num2, 0, this.m_text.Length);
+				this.m_cursorPos = Mathf.Clamp(this.m_cursorPos + lengthDiff, 0, this.m_text.Length);
 				// The baseline becomes the edited text, not the raw keyboard string, so the next
 				// diff is measured against what is shown.
 				this.m_prevKeyboardText = this.m_text;
@@ -143,21 +143,21 @@ public class TextArea
 	{
 		// Removes characters the label font cannot render. The original string is returned when
 		// nothing was removed.
-		char[] array = text.ToCharArray();
+		char[] chars = text.ToCharArray();
 		this.m_sbuilder.Remove(0, this.m_sbuilder.Length);
-		bool flag = false;
-		for (int i = 0; i < array.Length; i++)
+		bool removed = false;
+		for (int i = 0; i < chars.Length; i++)
 		{
-			if (this.m_textLabel.GetFont().HasCharacter(array[i]))
+			if (this.m_textLabel.GetFont().HasCharacter(chars[i]))
 			{
-				this.m_sbuilder.Append(array[i]);
+				this.m_sbuilder.Append(chars[i]);
 			}
 			else
 			{
-				flag = true;
+				removed = true;
 			}
 		}
-		if (flag)
+		if (removed)
 		{
 			return this.m_sbuilder.ToString();
 		}
