@@ -123,7 +123,7 @@ public class StrokedFont
 				// The row is centred: with rect width 100, glyph width 10, three glyphs and zero
 				// spacing, it starts at x + 35, and each glyph moves by width plus spacing.
 				// m_digitOffset is a fraction of screen width.
-				this.m_currentRect.x = this.m_rect.x + this.m_offset.x + (this.m_rect.width - this.m_currentRect.width * (float)this.m_array.Length - this.m_digitOffset * (float)Screen.width * (float)(this.m_array.Length - 1)) / 2f + (this.m_currentRect.width + this.m_digitOffset * (float)Screen.width) * (float)i;
+				this.m_currentRect.x = this.m_rect.x + this.m_offset.x + (this.m_rect.width - this.m_currentRect.width * this.m_array.Length - this.m_digitOffset * Screen.width * (this.m_array.Length - 1)) / 2f + (this.m_currentRect.width + this.m_digitOffset * Screen.width) * i;
 				this.m_currentRect.y = this.m_rect.y + this.m_offset.y;
 				this.m_digits[this.m_array[i]].Draw(this.m_currentRect);
 			}

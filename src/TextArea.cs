@@ -41,7 +41,7 @@ public class TextArea
 				this.m_textLabel.SetText(this.m_text);
 				// Assumes the text is centred horizontally in the rect.
 				rect.x = this.m_rect.x + (this.m_rect.width - textSize.x) / 2f + prefixSize.x;
-				rect.y += this.m_rect.y + 0.024f * (float)Screen.height;
+				rect.y += this.m_rect.y + 0.024f * Screen.height;
 				this.m_cursor.Draw(rect);
 			}
 		}
@@ -77,7 +77,7 @@ public class TextArea
 				Vector2 position = Input.touches[0].position;
 				// Touch y runs upward from the bottom, while GUI y runs downward, so it is
 				// flipped.
-				position.y = (float)Screen.height - position.y;
+				position.y = Screen.height - position.y;
 				if (this.m_rect.Contains(position))
 				{
 					Vector2 textSize = this.m_textLabel.CalcSize(this.m_content);
@@ -87,7 +87,7 @@ public class TextArea
 					{
 						// Picks the character by proportion of the text width, so it is exact only
 						// for evenly wide characters.
-						this.m_cursorPos = Mathf.FloorToInt((position.x - textLeft) / textSize.x * (float)this.m_text.Length);
+						this.m_cursorPos = Mathf.FloorToInt((position.x - textLeft) / textSize.x * this.m_text.Length);
 					}
 					else if (position.x < textLeft)
 					{

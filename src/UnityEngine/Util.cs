@@ -52,7 +52,7 @@ namespace UnityEngine
 		{		//compatibility with multiple resolutions
 			// Reference aspect over current aspect: 1 at 16:9, above 1 on narrower screens, below
 			// 1 on wider ones.
-			return (float)Screen.height * GetDefaultRes().x / ( GetDefaultRes().y * Screen.width );
+			return Screen.height * GetDefaultRes().x / ( GetDefaultRes().y * Screen.width );
 		}
 		
 		public static Vector2 Vect2fromRect( Rect r )
