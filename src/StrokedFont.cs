@@ -132,9 +132,9 @@ public class StrokedFont
 		// GUI.color is not kept.
 		if (this.m_opacity < 1f)
 		{
-			Color color2 = GUI.color;
-			color2.a = 1f;
-			GUI.color = color2;
+			Color color = GUI.color;
+			color.a = 1f;
+			GUI.color = color;
 		}
 	}
 
