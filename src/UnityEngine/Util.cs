@@ -21,14 +21,14 @@ namespace UnityEngine
 	        Rect r;
 	        r = new Rect();
 	        
-	        float tf1 = ResolutionCoef() - 1;
+	        float stretch = ResolutionCoef() - 1;
 
-	        // tf1 is zero at the 1920x1080 aspect. Widths grow by ResolutionCoef and x spreads
-	        // about the screen centre, which stays fixed. At 1440x1080, tf1 is 1/3, so x 0 maps to
+	        // stretch is zero at the 1920x1080 aspect. Widths grow by ResolutionCoef and x spreads
+	        // about the screen centre, which stays fixed. At 1440x1080, stretch is 1/3, so x 0 maps to
 	        // -240 px and width 1 to 1920 px.
-	        r.x = rect.x * Screen.width - tf1 * ( 1 - rect.x * 2 ) * Screen.width / 2;
+	        r.x = rect.x * Screen.width - stretch * ( 1 - rect.x * 2 ) * Screen.width / 2;
 	        r.y = rect.y * Screen.height;
-	        r.width = rect.width * Screen.width + tf1 * rect.width * Screen.width;
+	        r.width = rect.width * Screen.width + stretch * rect.width * Screen.width;
 	        r.height = rect.height * Screen.height;
 	        
 	        return r;
