@@ -108,16 +108,16 @@ public class CompositeTutorialMessage : TutorialMessage
         }
     }
 
-    public override void OnCustomerCame(int level, int location)
+    public override void OnCustomerCame(int customer, int level)
     {
-        if (m_param == level && m_param2 == location)
+        if (m_param == customer && m_param2 == level)
         {
             Check(Type.OnCustomerCame);
         }
 
         if (m_active)
         {
-            m_tutorialMessages[m_currentMessage].OnCustomerCame(level, location);
+            m_tutorialMessages[m_currentMessage].OnCustomerCame(customer, level);
         }
     }
 
