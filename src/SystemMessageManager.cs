@@ -231,9 +231,9 @@ public class SystemMessageManager : SingletonGameObject<SystemMessageManager>
         {
             // The spinner is a square one tenth of the screen width, centred on the screen; for
             // example on a 1000 by 600 screen it is 100 by 100 at (450, 250).
-            Rect rect1 = new Rect(0.45f * Screen.width, Screen.height / 2 - 0.05f * Screen.width, 0.1f * Screen.width, 0.1f * Screen.width);
+            Rect spinnerRect = new Rect(0.45f * Screen.width, Screen.height / 2 - 0.05f * Screen.width, 0.1f * Screen.width, 0.1f * Screen.width);
             // The spinner rotates 170 units per second of wait time, about the screen centre.
-            m_loadingCircle.Draw(rect1, m_loadingTimer * 170, 1.0f, new Vector2(Screen.width / 2, Screen.height / 2));
+            m_loadingCircle.Draw(spinnerRect, m_loadingTimer * 170, 1.0f, new Vector2(Screen.width / 2, Screen.height / 2));
             m_loadingTimer += Time.deltaTime;
         }
     }
