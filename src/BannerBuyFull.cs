@@ -46,7 +46,7 @@ public class BannerBuyFull
 
     void Init()
     {
-        var soundManager = FrontendManager.Instance().GetFrontendEffectSource();
+        var audioSource = FrontendManager.Instance().GetFrontendEffectSource();
         var atlas = FrontendManager.Instance().GetFrontendAtlas();
         m_background.Init(atlas);
         m_textLine1.Init();
@@ -87,8 +87,8 @@ public class BannerBuyFull
         rect.height = rect.width;
         m_logo.SetRect(rect);
 
-        m_butYes.Init(atlas, soundManager);
-        m_butNo.Init(atlas, soundManager);
+        m_butYes.Init(atlas, audioSource);
+        m_butNo.Init(atlas, audioSource);
     }
 
     public void Show()

@@ -45,7 +45,7 @@ public class BannerBuyFullTrio
 
     void Init()
     {
-        var soundManager = FrontendManager.Instance().GetFrontendEffectSource();
+        var audioSource = FrontendManager.Instance().GetFrontendEffectSource();
         var atlas = FrontendManager.Instance().GetFrontendAtlas();
         m_background.Init(atlas);
         m_textLine1.Init();
@@ -83,9 +83,9 @@ public class BannerBuyFullTrio
         rect.height = rect.width;
         m_logo.SetRect(rect);
 
-        m_butBuyFullGame.Init(atlas, soundManager);
-        m_butNoThaks.Init(atlas, soundManager);
-        m_butFreelevel.Init(atlas, soundManager);
+        m_butBuyFullGame.Init(atlas, audioSource);
+        m_butNoThaks.Init(atlas, audioSource);
+        m_butFreelevel.Init(atlas, audioSource);
 
         m_butBuyFullGame.SetText(Util.Translate("btn_buy_full_short"));
         m_butNoThaks.SetText(Util.Translate("btn_no_thanks"));
