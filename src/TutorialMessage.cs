@@ -89,8 +89,7 @@ public class TutorialMessage  {
 		
 		// The label text is looked up by its ID every time, so calling Init again after a language
 		// change picks up the new translation.
-		string text = Util.Translate(m_textLabel.GetID());
-		m_textLabel.SetText(text);
+		m_textLabel.SetText(Util.Translate(m_textLabel.GetID()));
 	   
 	    // A zero-width arrow position means this hint has no arrow, and Draw skips it as well.
 	    if (m_arrowPosition.width > 0)
@@ -447,8 +446,7 @@ public class TutorialMessage  {
 	
 	public virtual void ResetText()
 	{
-		string text = Util.Translate(m_textLabel.GetID());
-		m_textLabel.SetText(text);
+		m_textLabel.SetText(Util.Translate(m_textLabel.GetID()));
 	}
 	
 	
